@@ -1,0 +1,6 @@
+namespace OilGame.Blocks
+{
+    public class BlockCreator
+    {
+    }
+}

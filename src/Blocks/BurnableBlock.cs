@@ -1,0 +1,79 @@
+using Microsoft.Xna.Framework;
+using OilGame.Scenes;
+
+namespace OilGame.Blocks
+{
+    public class BurnableBlock : IBlock
+    {
+        public Enums.BlockType BlockType {
+            get {
+                return Enums.BlockType.Burnable;
+            }
+        }
+
+        public int IgnitionTime {
+            get {
+                return 20;
+            }
+        }
+
+        public int MaxFuelPoints {
+            get {
+                return 200;
+            }
+        }
+
+        public bool BlocksPlayer {
+            get {
+                return true;
+            }
+        }
+
+        public bool Explodable {
+            get {
+                return true;
+            }
+        }
+
+        public Enums.Direction FlammableDirection {
+            get {
+                return Enums.Direction.None;
+            }
+        }
+
+        public int FuelPoints { get; set; }
+
+        public int[] Data { get; set; }
+
+        public string[] DataInfo { get; set; }
+
+        public int Animation {
+            get {
+                return Data [0];
+            }
+        }
+		
+        public int AnimFrame { get; set; }
+
+        public BurnableBlock (int[] data)
+        {
+            Data = new int[1];
+            for (int i = 0; i < Data.Length; i++) {
+                if (i < data.Length) {
+                    Data [i] = data [i];
+                }
+            }
+            DataInfo = new string[]{ "Type" };
+            FuelPoints = MaxFuelPoints;
+        }
+        
+
+        public void ProcessTile (GameTime gameTime, PlayableLevel level, Location loc)
+        {
+            if (FuelPoints <= 0) {
+                Tile curTile = loc.Section.Tiles [loc.Position.X, loc.Position.Y];
+                curTile.Block = new EmptyBlock (new int[]{ 0 });
+            }
+        }
+    }
+}

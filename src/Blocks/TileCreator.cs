@@ -1,0 +1,9 @@
+namespace OilGame.Blocks
+{
+    public class TileCreator
+    {
+        public TileCreator()
+        {
+        }
+    }
+}
