@@ -1,6 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
-using OilGame.Enums;
+using static OilGame.Enums;
 
 namespace OilGame
 {

@@ -1,5 +1,5 @@
 using Microsoft.Xna.Framework;
-using OilGame.Enums;
+using static OilGame.Enums;
 using OilGame.Scenes;
 using Microsoft.Xna.Framework.Input;
 

@@ -4,8 +4,6 @@ using System.IO;
 using Microsoft.Xna.Framework;
 
 using OilGame.Blocks;
-using OilGame.Collectibles;
-using OilGame.Enemies;
 using OilGame.Scenes;
 
 namespace OilGame.Floors

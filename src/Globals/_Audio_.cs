@@ -5,7 +5,6 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 
@@ -64,7 +63,7 @@ namespace OilGame
                     content.RootDirectory + "//Music", i + ")*");
                 if (files.Length > 0)
                 {
-                    string file = files[0].Remove(files[0].Length - 4).Replace("Content//Music\\", "Music/");
+                    string file = files[0].Remove(files[0].Length - 4).Replace("Content//Music" + Path.DirectorySeparatorChar, "Music/");
                     songs.Add(content.Load<Song>(file));
                 }
                 else
@@ -83,7 +82,7 @@ namespace OilGame
                         content.RootDirectory + "//SoundEffect", i + "-" + j + ")*");
                     if (files.Length > 0)
                     {
-                        string file = files[0].Remove(files[0].Length - 4).Replace("Content//SoundEffect\\", "SoundEffect/");
+                        string file = files[0].Remove(files[0].Length - 4).Replace("Content//SoundEffect" + Path.DirectorySeparatorChar, "SoundEffect/");
                         v.Add(content.Load<SoundEffect>(file));
                     }
                     else

@@ -270,5 +270,10 @@ namespace OilGame
         {
             Points, LevelCompletion, Time
         }
+
+        public enum Song
+        {
+            Title = 10
+        }
     }
 }

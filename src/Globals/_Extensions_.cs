@@ -33,7 +33,7 @@ namespace OilGame
             return true;
         }
 
-        public static void MoveInDirection(Enums.Direction dir, int distance, ref int x, ref int y)
+        public static void MoveInDirection(this Enums.Direction dir, int distance, ref int x, ref int y)
         {
             switch (dir)
             {

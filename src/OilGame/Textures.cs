@@ -756,7 +756,7 @@ namespace OilGame
             return texture.Width / texture.Height;
         }
 
-        public static Rectangle GetFrameRectangle(Texture2D texture, int frame, Enums.Direction direction)
+        public static Rectangle GetFrameRectangle(Texture2D texture, int frame, Enums.Direction direction = Enums.Direction.None)
         {
             Rectangle r;
             if (direction == Enums.Direction.None)

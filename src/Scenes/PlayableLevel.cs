@@ -9,12 +9,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
 using OilGame.Blocks;
-using OilGame.Collectibles;
 using OilGame.Floors;
-using OilGame.Enemies;
-using OilGame.Projectiles;
-using OilGame.Effects;
-using OilGame.Menus;
 
 namespace OilGame.Scenes
 {
@@ -1390,9 +1385,9 @@ namespace OilGame.Scenes
             Tile runTile = GetRunningToTile();
             foreach (LevelSection section in this.LevelChunks)
             {
-                for (int y = 0; y < Enums.TilesPerSegment; y++)
+                for (int y = 0; y < Enums.TOTAL_SECTION_Y; y++)
                 {
-                    for (int x = 0; x < Enums.TilesPerSegment; x++)
+                    for (int x = 0; x < Enums.TOTAL_SECTION_X; x++)
                     {
                         ProcessTile(gameTime, section, x, y, runTile);
                     }
@@ -1400,9 +1395,9 @@ namespace OilGame.Scenes
             }
             foreach (LevelSection section in this.LevelChunks)
             {
-                for (int y = 0; y < Enums.TilesPerSegment; y++)
+                for (int y = 0; y < Enums.TOTAL_SECTION_Y; y++)
                 {
-                    for (int x = 0; x < Enums.TilesPerSegment; x++)
+                    for (int x = 0; x < Enums.TOTAL_SECTION_X; x++)
                     {
                         ProcessTileAftermath(gameTime, section, x, y);
                     }
@@ -1632,14 +1627,14 @@ namespace OilGame.Scenes
         private bool CanNeighboringTileSpreadFire(LevelSection section, int x, int y, Enums.Direction dir)
         {
             Extensions.MoveInDirection(dir, 1, ref x, ref y);
-            if (x < 0 || x >= Enums.TilesPerSegment)
+            if (x < 0 || x >= Enums.TOTAL_SECTION_X)
             {
                 if (section.AdjacentSegments[(int)dir] == null)
                     return false;
                 Extensions.MoveInDirection((Enums.Direction)(((int)dir + 2) % 4), 20, ref x, ref y);
                 section = section.AdjacentSegments[(int)dir];
             }
-            if (y < 0 || y >= Enums.TilesPerSegment)
+            if (y < 0 || y >= Enums.TOTAL_SECTION_Y)
             {
                 if (section.AdjacentSegments[(int)dir] == null)
                     return false;
@@ -2430,7 +2425,7 @@ namespace OilGame.Scenes
                 case Enums.CollectibleType.ExtraLife:
                     Audio.GetSFX(8, 0).Play();
                     if (this.ActiveCheckPoint != null)
-                        this.Collectibles.Add(new OilGame.Collectibles.Collectible(Enums.CollectibleType.ExtraLife, ActiveCheckPoint.Location.Section, ActiveCheckPoint.Location.Position.X, ActiveCheckPoint.Location.Position.Y));
+                        this.Collectibles.Add(new OilGame.Collectible(Enums.CollectibleType.ExtraLife, ActiveCheckPoint.Location.Section, ActiveCheckPoint.Location.Position.X, ActiveCheckPoint.Location.Position.Y));
                     this.ActiveCheckPoint = new CheckPoint(loc);
                     break;
 
@@ -2928,7 +2923,7 @@ namespace OilGame.Scenes
                 if (tile.Floor.FloorType == Enums.FloorType.Basic)
                     DrawBasicCover(drawnPoint.Value, graphicsDevice, spriteBatch, (BasicFloor)tile.Floor);
 
-                if (tile.Block.BlockType != Enums.BlockType.None)
+                if (tile.Block.BlockType != Enums.BlockType.Empty)
                 {
                     Texture2D blockSheet = Textures.GetTileSheet(tile.Block.BlockType, tile.Block.Animation);
                     Rectangle blockRect = Textures.GetFrameRectangle(blockSheet, tile.Block.AnimFrame);
@@ -2940,7 +2935,7 @@ namespace OilGame.Scenes
                     Texture2D oilSheet = Textures.GetOilSheet(tile.Oil.AnimOilType, false);
                     Rectangle oilRect = Textures.GetFrameRectangle(oilSheet, tile.Oil.Intensity);
                     float oilWeight = 1.0f;
-                    if (tile.Block.BlockType != Enums.BlockType.None)
+                    if (tile.Block.BlockType != Enums.BlockType.Empty)
                     {
                         oilSheet = Textures.GetOilSheet(tile.Oil.AnimOilType, true);
                         oilRect = Textures.GetFrameRectangle(oilSheet, 0);
@@ -3330,9 +3325,9 @@ namespace OilGame.Scenes
                 return false;
             if (loc.Position.Y < 0)
                 return false;
-            if (loc.Position.X >= Enums.TilesPerSegment)
+            if (loc.Position.X >= Enums.TOTAL_SECTION_X)
                 return false;
-            if (loc.Position.Y >= Enums.TilesPerSegment)
+            if (loc.Position.Y >= Enums.TOTAL_SECTION_Y)
                 return false;
 
             return true;

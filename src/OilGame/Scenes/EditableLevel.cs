@@ -557,8 +557,8 @@ namespace OilGame.Scenes
                                 for (int i = 0; i < 20; i++)
                                 {
                                     section.Tiles[i, j] = new Tile(
-                                        Enums.FloorType.Neutral, new int[1],
-                                        Enums.BlockType.Base, new int[1],
+                                        Enums.FloorType.Basic, new int[1],
+                                        Enums.BlockType.Empty, new int[1],
                                         Enums.OilType.None, -1);
                                 }
                             }
@@ -588,7 +588,7 @@ namespace OilGame.Scenes
                     {
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
                             Floor = Tile.CreateFloor(
-                            Enums.FloorType.Neutral, new int[1]);
+                            Enums.FloorType.Basic, new int[1]);
                         unsaved = true;
                     }
                     break;
@@ -600,7 +600,7 @@ namespace OilGame.Scenes
                     {
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
                             Block = Tile.CreateBlock(
-                            Enums.BlockType.Base, new int[1]);
+                            Enums.BlockType.Empty, new int[1]);
                         unsaved = true;
                     }
                     break;
@@ -676,10 +676,10 @@ namespace OilGame.Scenes
                     {
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
                             Floor = Tile.CreateFloor(
-                            Enums.FloorType.Neutral, new int[1]);
+                            Enums.FloorType.Basic, new int[1]);
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
                             Block = Tile.CreateBlock(
-                            Enums.BlockType.Base, new int[1]);
+                            Enums.BlockType.Empty, new int[1]);
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
                             Oil = new TileOil(Enums.OilType.None);
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
@@ -1236,7 +1236,7 @@ namespace OilGame.Scenes
                         pt.Y + (32 - baseRectangle.Height) / 2),
                     baseRectangle, Color.White);
 
-                if (tile.Block.BlockType != Enums.BlockType.Base)
+                if (tile.Block.BlockType != Enums.BlockType.Empty)
                 {
                     tileSheet = Textures.GetTileSheet(tile.Block.BlockType,
                         tile.Block.Animation);
@@ -1256,14 +1256,14 @@ namespace OilGame.Scenes
 
                     float alpha = 1f;
 
-                    if (tile.Block.BlockType != Enums.BlockType.Base)
+                    if (tile.Block.BlockType != Enums.BlockType.Empty)
                     {
                         tileSheet = Textures.GetOilSheet(
                             tile.Oil.AnimOilType, true);
                         baseRectangle = Textures.GetFrameRectangle(
                             tileSheet, 0, Enums.Direction.None);
                     }
-                    else if (tile.Floor.FloorType != Enums.FloorType.Neutral)
+                    else if (tile.Floor.FloorType != Enums.FloorType.Basic)
                     {
                         tileSheet = Textures.GetOilSheet(
                             tile.Oil.AnimOilType, false);

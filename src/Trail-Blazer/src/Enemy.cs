@@ -1,6 +1,6 @@
 using System;
 using OilGame.Scenes;
-using OilGame.Enums;
+using static OilGame.Enums;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -2,7 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using OilGame.Scenes;
-using OilGame.Enums;
+using static OilGame.Enums;
 
 namespace OilGame.Blocks
 {

@@ -1,7 +1,7 @@
 using System;
 using OilGame.Scenes;
 using Microsoft.Xna.Framework;
-using OilGame.Enums;
+using static OilGame.Enums;
 
 namespace OilGame.Floors
 {
