@@ -40,10 +40,10 @@ namespace OilGame
         /// <param name="levelNum"></param>
         public virtual void Load (int levelNum)
         {
-            if (File.Exists (@"Data\Levels\" + levelNum + ".txt")) {
+            if (File.Exists ("Data" + Path.DirectorySeparatorChar + "Levels" + Path.DirectorySeparatorChar + levelNum + ".txt")) {
                 string[] parts;
                 
-                StreamReader file = new StreamReader (@"Data\Levels\" + levelNum + ".txt");
+                StreamReader file = new StreamReader ("Data" + Path.DirectorySeparatorChar + "Levels" + Path.DirectorySeparatorChar + levelNum + ".txt");
                 
                 try {
                     parts = file.ReadLine ().Split ('|');

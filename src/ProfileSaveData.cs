@@ -15,11 +15,11 @@ namespace OilGame
     {
         public static void SaveData(int LevelNum, int collectibles )
         {
-            if (!Directory.Exists(@"ProfileData" + @"\"))
+            if (!Directory.Exists(@"ProfileData" + System.IO.Path.DirectorySeparatorChar))
             {
-                Directory.CreateDirectory(@"ProfileData" + @"\");
+                Directory.CreateDirectory(@"ProfileData" + System.IO.Path.DirectorySeparatorChar);
             }
-            string Path = @"ProfileData\" + LevelNum + ".txt";
+            string Path = @"ProfileData" + System.IO.Path.DirectorySeparatorChar + LevelNum + ".txt";
             using (FileStream filestream = File.Create(Path))
             {
                 StreamWriter streamWriter = new StreamWriter(filestream);

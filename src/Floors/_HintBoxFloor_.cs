@@ -44,7 +44,7 @@ namespace OilGame.Floors
             FloorFuel = MaxFloorFuel;
 
             int j = 0;
-            string file = "Data\\Hints\\" + Data[0] + ".txt";
+            string file = "Data" + Path.DirectorySeparatorChar + "Hints" + Path.DirectorySeparatorChar + Data[0] + ".txt";
             if (File.Exists(file))
             {
                 StreamReader sr = new StreamReader(file);

@@ -120,7 +120,7 @@ namespace OilGame.Scenes
         }
         public void StartReplay(int index)
         {
-            string[] files = Directory.GetFiles("Replays\\" + Globals.CurrentLevel + "\\");
+            string[] files = Directory.GetFiles("Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar);
             string file = files[index % files.Length];
             if (File.Exists(file))
             {
@@ -2446,7 +2446,7 @@ namespace OilGame.Scenes
                 {
                     if (replay)
                     {
-                        string[] files = Directory.GetFiles("Replays\\" + Globals.CurrentLevel + "\\");
+                        string[] files = Directory.GetFiles("Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar);
                         if (this.replayIndex >= files.Length - 1)
                             currentMenu = new PauseMenu(true);
                         else
@@ -2567,7 +2567,7 @@ namespace OilGame.Scenes
                         {
                             if (replay)
                             {
-                                string[] files = Directory.GetFiles("Replays\\" + Globals.CurrentLevel + "\\");
+                                string[] files = Directory.GetFiles("Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar);
                                 if (this.replayIndex >= files.Length - 1)
                                     currentMenu = new GameOverMenu(true);
                                 else
@@ -2648,7 +2648,7 @@ namespace OilGame.Scenes
                     {
                         if (replay)
                         {
-                            string[] files = Directory.GetFiles("Replays\\" + Globals.CurrentLevel + "\\");
+                            string[] files = Directory.GetFiles("Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar);
                             if (this.replayIndex >= files.Length - 1)
                                 currentMenu = new WinMenu(true);
                             else
@@ -3377,18 +3377,18 @@ namespace OilGame.Scenes
         {
             string location = "";
             
-            if (!Directory.Exists(location + "Replays\\"))
+            if (!Directory.Exists(location + "Replays" + Path.DirectorySeparatorChar))
             {
-                Directory.CreateDirectory(location + "Replays\\");
+                Directory.CreateDirectory(location + "Replays" + Path.DirectorySeparatorChar);
             }
 
-            if (!Directory.Exists(location + "Replays\\" + LevelNum + "\\"))
+            if (!Directory.Exists(location + "Replays" + Path.DirectorySeparatorChar + LevelNum + Path.DirectorySeparatorChar))
             {
-                Directory.CreateDirectory(location + "Replays\\" + LevelNum + "\\");
+                Directory.CreateDirectory(location + "Replays" + Path.DirectorySeparatorChar + LevelNum + Path.DirectorySeparatorChar);
             }
 
             DateTime dt = DateTime.Now;
-            string file = location + "Replays\\" + this.LevelNum + "\\" + dt.Year + "-" + dt.Month + "-" + dt.Day + "-" + dt.Hour + "-" + dt.Minute + "-" + dt.Second + "-" + dt.Millisecond + ".txt";
+            string file = location + "Replays" + Path.DirectorySeparatorChar + this.LevelNum + Path.DirectorySeparatorChar + dt.Year + "-" + dt.Month + "-" + dt.Day + "-" + dt.Hour + "-" + dt.Minute + "-" + dt.Second + "-" + dt.Millisecond + ".txt";
             using (FileStream fs = File.Create(file))
             {
                 StreamWriter w = new StreamWriter(fs);

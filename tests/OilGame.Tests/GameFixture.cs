@@ -48,5 +48,12 @@ namespace OilGame.Tests
             Globals.OldKeyboardState = new KeyboardState();
             Frame(scene, keys);
         }
+
+        public static void Until(IScene scene, Func<bool> done, params Keys[] held)
+        {
+            for (int i = 0; i < 3000 && !done(); i++)
+                Frame(scene, held);
+            Assert.True(done());
+        }
     }
 }

@@ -85,7 +85,7 @@ namespace OilGame.Scenes
                     Globals.CurrentLevel--;
                 }
 
-                if (Directory.Exists(@"Replays\" + Globals.CurrentLevel + @"\"))
+                if (Directory.Exists("Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar))
                 {
                     chooseLevel();
                 }
@@ -121,7 +121,7 @@ namespace OilGame.Scenes
                 {
                     Globals.CurrentLevel++;
                 }
-                if (Directory.Exists(@"Replays\" + Globals.CurrentLevel + @"\"))
+                if (Directory.Exists("Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar))
                 {
                     chooseLevel();
                 }
@@ -143,7 +143,7 @@ namespace OilGame.Scenes
 
         private void chooseLevel()
         {
-            string replayPath = @"Replays\" + Globals.CurrentLevel + @"\";
+            string replayPath = "Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar;
 
             replays = Directory.GetFiles(replayPath);
             setReplayName();
@@ -155,7 +155,7 @@ namespace OilGame.Scenes
 
         private void setReplayName()
         {
-            string[] numbers = replays[replayChoice].Substring((@"Replays\" + Globals.CurrentLevel + @"\").Length).Split('-');
+            string[] numbers = replays[replayChoice].Substring(("Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar).Length).Split('-');
             time = new DateTime(numbers[0].ToInt(), numbers[1].ToInt(), numbers[2].ToInt(), numbers[3].ToInt(), numbers[4].ToInt(), numbers[5].ToInt(), DateTimeKind.Local);
         }
 
@@ -191,7 +191,7 @@ namespace OilGame.Scenes
         {
             graphicsDevice.Clear(Color.Black);
 
-            string level = @"Replays\" + Globals.CurrentLevel + @"\";
+            string level = "Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar;
 
             spriteBatch.DrawString(Textures.DebugFontHuge, "Replay Menu", new Vector2(100, 20), Color.Yellow);
             if (Directory.Exists(level))
@@ -201,10 +201,10 @@ namespace OilGame.Scenes
                 spriteBatch.DrawString(Textures.DebugFont, "Watch replays on level " + Globals.CurrentLevel + ":", new Vector2(100, 100), Color.White);
                 spriteBatch.DrawString(Textures.DebugFont, "No replays exist for level " + Globals.CurrentLevel + ":", new Vector2(100, 200), Color.Red);
             }
-            if (Directory.Exists(@"Replays\" + Globals.CurrentLevel + @"\"))
+            if (Directory.Exists("Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar))
             {
                 // Amount of replays available on current level
-                DirectoryInfo directoryInfo = new DirectoryInfo(@"Replays\" + Globals.CurrentLevel + @"\");
+                DirectoryInfo directoryInfo = new DirectoryInfo("Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar);
                 int amount = directoryInfo.GetFiles().Length;
                 chooseLevel();
                 spriteBatch.DrawString(Textures.DebugFont, amount + " Replays Available", new Vector2(100, 150), Color.White);
