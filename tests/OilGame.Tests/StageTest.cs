@@ -46,7 +46,7 @@ namespace OilGame.Tests
             return level.LevelChunks[0].Tiles[x, y];
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             foreach (string dir in new[] { "ProfileData", "Replays" })
             {

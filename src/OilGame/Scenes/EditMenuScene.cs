@@ -16,7 +16,7 @@ namespace OilGame.Scenes
         private WordInputScreen wordInput;
         private int scrollIndex;
         private int oldPos;
-        private string prependPath = "Data\\";
+        private string prependPath = "Data" + Path.DirectorySeparatorChar;
 
         public EditMenuScene()
         {
@@ -163,24 +163,24 @@ namespace OilGame.Scenes
 
         private void MoveLevelLockContent()
         {
-            if (System.IO.File.Exists(prependPath + "LevelLock\\" + oldPos + ".txt"))
+            if (System.IO.File.Exists(prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + ".txt"))
             {
-                string temp_file = prependPath + "LevelLock\\" + oldPos + ".txt";
-                System.IO.File.Move(temp_file, prependPath + "LevelLock\\" + oldPos + "TEMPLevelLock.txt");
+                string temp_file = prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + ".txt";
+                System.IO.File.Move(temp_file, prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + "TEMPLevelLock.txt");
             }
 
             if (Globals.CurrentLevel > oldPos)
             {
                 for (int i = oldPos; i < Globals.CurrentLevel; i++)
                 {
-                    if (System.IO.File.Exists(prependPath + "LevelLock\\" + (i + 1) + ".txt"))
+                    if (System.IO.File.Exists(prependPath + "LevelLock" + Path.DirectorySeparatorChar + (i + 1) + ".txt"))
                     {
-                        string temp_file = prependPath + "LevelLock\\" + (i + 1) + ".txt";
-                        System.IO.File.Move(temp_file, prependPath + "LevelLock\\" + i + ".txt");
+                        string temp_file = prependPath + "LevelLock" + Path.DirectorySeparatorChar + (i + 1) + ".txt";
+                        System.IO.File.Move(temp_file, prependPath + "LevelLock" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                     else
                     {
-                        System.IO.File.Delete(prependPath + "LevelLock\\" + i + ".txt");
+                        System.IO.File.Delete(prependPath + "LevelLock" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                 }
             }
@@ -188,44 +188,44 @@ namespace OilGame.Scenes
             {
                 for (int i = oldPos; i > Globals.CurrentLevel; i--)
                 {
-                    if (System.IO.File.Exists(prependPath + "LevelLock\\" + (i - 1) + ".txt"))
+                    if (System.IO.File.Exists(prependPath + "LevelLock" + Path.DirectorySeparatorChar + (i - 1) + ".txt"))
                     {
-                        string temp_file = prependPath + "LevelLock\\" + (i - 1) + ".txt";
-                        System.IO.File.Move(temp_file, prependPath + "LevelLock\\" + i + ".txt");
+                        string temp_file = prependPath + "LevelLock" + Path.DirectorySeparatorChar + (i - 1) + ".txt";
+                        System.IO.File.Move(temp_file, prependPath + "LevelLock" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                     else
                     {
-                        System.IO.File.Delete(prependPath + "LevelLock\\" + i + ".txt");
+                        System.IO.File.Delete(prependPath + "LevelLock" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                 }
             }
-            if (System.IO.File.Exists(prependPath + "LevelLock\\" + oldPos + "TEMPLevelLock.txt"))
+            if (System.IO.File.Exists(prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + "TEMPLevelLock.txt"))
             {
-                string temp_file = prependPath + "LevelLock\\" + oldPos + "TEMPLevelLock.txt";
-                System.IO.File.Move(temp_file, prependPath + "LevelLock\\" + Globals.CurrentLevel + ".txt");
+                string temp_file = prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + "TEMPLevelLock.txt";
+                System.IO.File.Move(temp_file, prependPath + "LevelLock" + Path.DirectorySeparatorChar + Globals.CurrentLevel + ".txt");
             }
         }
 
         private void MoveFileContent()
         {
-            if (System.IO.File.Exists(prependPath + "Levels\\" + oldPos + ".txt"))
+            if (System.IO.File.Exists(prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + ".txt"))
             {
-                string temp_file = prependPath + "Levels\\" + oldPos + ".txt";
-                System.IO.File.Move(temp_file, prependPath + "Levels\\" + oldPos + "TEMP.txt");
+                string temp_file = prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + ".txt";
+                System.IO.File.Move(temp_file, prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + "TEMP.txt");
             }
 
             if (Globals.CurrentLevel > oldPos)
             {
                 for (int i = oldPos; i < Globals.CurrentLevel; i++)
                 {
-                    if (System.IO.File.Exists(prependPath + "Levels\\" + (i + 1) + ".txt"))
+                    if (System.IO.File.Exists(prependPath + "Levels" + Path.DirectorySeparatorChar + (i + 1) + ".txt"))
                     {
-                        string temp_file = prependPath + "Levels\\" + (i + 1) + ".txt";
-                        System.IO.File.Move(temp_file, prependPath + "Levels\\" + i + ".txt");
+                        string temp_file = prependPath + "Levels" + Path.DirectorySeparatorChar + (i + 1) + ".txt";
+                        System.IO.File.Move(temp_file, prependPath + "Levels" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                     else
                     {
-                        System.IO.File.Delete(prependPath + "Levels\\" + i + ".txt");
+                        System.IO.File.Delete(prependPath + "Levels" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                 }
             }
@@ -233,21 +233,21 @@ namespace OilGame.Scenes
             {
                 for (int i = oldPos; i > Globals.CurrentLevel; i--)
                 {
-                    if (System.IO.File.Exists(prependPath + "Levels\\" + (i - 1) + ".txt"))
+                    if (System.IO.File.Exists(prependPath + "Levels" + Path.DirectorySeparatorChar + (i - 1) + ".txt"))
                     {
-                        string temp_file = prependPath + "Levels\\" + (i - 1) + ".txt";
-                        System.IO.File.Move(temp_file, prependPath + "Levels\\" + i + ".txt");
+                        string temp_file = prependPath + "Levels" + Path.DirectorySeparatorChar + (i - 1) + ".txt";
+                        System.IO.File.Move(temp_file, prependPath + "Levels" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                     else
                     {
-                        System.IO.File.Delete(prependPath + "Levels\\" + i + ".txt");
+                        System.IO.File.Delete(prependPath + "Levels" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                 }
             }
-            if (System.IO.File.Exists(prependPath + "Levels\\" + oldPos + "TEMP.txt"))
+            if (System.IO.File.Exists(prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + "TEMP.txt"))
             {
-                string temp_file = prependPath + "Levels\\" + oldPos + "TEMP.txt";
-                System.IO.File.Move(temp_file, prependPath + "Levels\\" + Globals.CurrentLevel + ".txt");
+                string temp_file = prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + "TEMP.txt";
+                System.IO.File.Move(temp_file, prependPath + "Levels" + Path.DirectorySeparatorChar + Globals.CurrentLevel + ".txt");
             }
         }
 
@@ -259,7 +259,7 @@ namespace OilGame.Scenes
             {
                 levelNames[i] = "";
             }
-            string path = prependPath + "Levels\\Names.txt";
+            string path = prependPath + "Levels" + Path.DirectorySeparatorChar + "Names.txt";
             if (System.IO.File.Exists(path))
             {
                 using (StreamReader streamReader = new StreamReader(path))
@@ -282,10 +282,10 @@ namespace OilGame.Scenes
         }
         private void SaveLevelNames()
         {
-            string path = prependPath + "Levels\\Names.txt";
-            if (!Directory.Exists(prependPath + "Levels\\"))
+            string path = prependPath + "Levels" + Path.DirectorySeparatorChar + "Names.txt";
+            if (!Directory.Exists(prependPath + "Levels" + Path.DirectorySeparatorChar))
             {
-                Directory.CreateDirectory(prependPath + "Levels\\");
+                Directory.CreateDirectory(prependPath + "Levels" + Path.DirectorySeparatorChar);
             }
             using (FileStream fs = File.Create(path))
             {
@@ -311,7 +311,7 @@ namespace OilGame.Scenes
                 spriteBatch.DrawString(Textures.DebugFontHuge, "Edit Level Menu", new Vector2(125, 25), Color.Blue);
                 for (int i = 0; i < 10; i++)
                 {
-                    string file = "Data\\Levels\\" + (scrollIndex + i) + ".txt";
+                    string file = "Data" + Path.DirectorySeparatorChar + "Levels" + Path.DirectorySeparatorChar + (scrollIndex + i) + ".txt";
                     if (oldPos != -1 && scrollIndex + i == Globals.CurrentLevel)
                     {
                         spriteBatch.DrawString(Textures.DebugFontBig, "Stage " + (scrollIndex + i) + ":" + levelNames[scrollIndex + i], new Vector2(100, 140 + 40 * i), Color.Yellow);

@@ -2081,16 +2081,16 @@ namespace OilGame.Scenes
 
         public void DeleteAllReplays()
         {
-            if (Directory.Exists("Replays\\" + LevelNum + "\\"))
-                Directory.Delete("Replays\\" + LevelNum + "\\", true);
+            if (Directory.Exists("Replays" + Path.DirectorySeparatorChar + LevelNum + Path.DirectorySeparatorChar))
+                Directory.Delete("Replays" + Path.DirectorySeparatorChar + LevelNum + Path.DirectorySeparatorChar, true);
         }
 
         public void Save()
         {
-            string filePath = "Data\\Levels\\" + LevelNum + ".txt";
+            string filePath = "Data" + Path.DirectorySeparatorChar + "Levels" + Path.DirectorySeparatorChar + LevelNum + ".txt";
 
-            if (!Directory.Exists("Levels\\"))
-                Directory.CreateDirectory("Levels\\");
+            if (!Directory.Exists("Data" + Path.DirectorySeparatorChar + "Levels" + Path.DirectorySeparatorChar))
+                Directory.CreateDirectory("Data" + Path.DirectorySeparatorChar + "Levels" + Path.DirectorySeparatorChar);
 
             using (FileStream fs = File.Create(filePath))
             using (StreamWriter output = new StreamWriter(fs))
