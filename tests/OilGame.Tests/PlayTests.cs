@@ -135,6 +135,57 @@ namespace OilGame.Tests
         }
 
         [Fact]
+        public void TheReplayMenuStaysWithinStages1To75AndLeavesForThePlayMenu()
+        {
+            Globals.CurrentLevel = 75;
+            ReplayMenuScene replays = new ReplayMenuScene();
+            Drive.Press(replays, Keys.Up);
+            Assert.Equal(75, Globals.CurrentLevel);
+            Drive.Press(replays, Keys.Escape);
+            Assert.IsType<PlayMenuScene>(Globals.NextScene);
+
+            Globals.CurrentLevel = 1;
+            Drive.Press(replays, Keys.Down);
+            Assert.Equal(1, Globals.CurrentLevel);
+        }
+
+        [Fact]
+        public void AnExtraLifeRespawnsThePlayerAtItsCheckpointOnce()
+        {
+            PlayableLevel level = StartStage1();
+            level.Collectibles.Add(new Collectible(Enums.CollectibleType.ExtraLife, level.LevelChunks[0], 2, 10));
+            Drive.Until(level, () => level.Player.Location.Position.Y == 8, Keys.Up);
+            Drive.Until(level, () => level.Player.Action == Enums.PlayerAction.Idle);
+            Assert.NotNull(level.ActiveCheckPoint);
+
+            TileAt(level, 2, 8).FireIntensity = 800;
+            Drive.Frame(level);
+            Assert.Equal(Enums.GamePhase.ReloadCheckpoint, level.GamePhase);
+            Drive.Until(level, () => level.GamePhase == Enums.GamePhase.Play);
+            Assert.Equal(new Microsoft.Xna.Framework.Point(2, 10), level.Player.Location.Position);
+            Assert.Null(level.ActiveCheckPoint);
+            Drive.Frame(level);                                             // the arrival puts out the fire around it
+
+            TileAt(level, 2, 10).FireIntensity = 800;
+            Drive.Frame(level);
+            Assert.Equal(Enums.GamePhase.Dying, level.GamePhase);
+        }
+
+        [Fact]
+        public void AnEnemyThatReachesThePlayerKillsAndFireKillsAnEnemy()
+        {
+            PlayableLevel level = StartStage1();
+            level.Enemies.Add(new Enemy(Enums.EnemyType.Patroller, level.LevelChunks[0], 10, 3, Enums.Direction.Down));
+            TileAt(level, 10, 3).FireIntensity = 800;
+            level.Enemies.Add(new Enemy(Enums.EnemyType.Patroller, level.LevelChunks[0], 2, 13, Enums.Direction.Up));
+
+            Drive.Frame(level);
+            Assert.Single(level.Enemies);
+            Drive.Until(level, () => level.GamePhase == Enums.GamePhase.Dying);
+            Assert.Equal(Enums.PlayerAction.BurstDeath, level.Player.Action);
+        }
+
+        [Fact]
         public void ALockOpensOnlyWhenEveryConditionIsMet()
         {
             Globals.totalPoints[3] = 300;

@@ -79,17 +79,20 @@ namespace OilGame.Tests
         }
 
         [Fact]
-        public void AShotLeavesItsOilOnAnOilTrapButNotOnABasicBlock()
+        public void APowerBallShootsTheCollectedOilOntoAnOilTrapButNotOntoABasicBlock()
         {
             PlayableLevel level = StartStage1();
-            level.Player.PowerBall = true;
+            level.Collectibles.Add(new Collectible(Enums.CollectibleType.PowerBall, level.LevelChunks[0], 2, 10));
+            level.Collectibles.Add(new Collectible(Enums.CollectibleType.FastOil, level.LevelChunks[0], 2, 10));
             TileAt(level, 2, 13).Block = Tile.CreateBlock(Enums.BlockType.OilTrap, new int[1]);
             TileAt(level, 2, 7).Block = Tile.CreateBlock(Enums.BlockType.Basic, new int[1]);
+            Drive.Frame(level);
+            Assert.True(level.Player.PowerBall);
 
             Drive.Press(level, Keys.X);
             Assert.Single(level.Bullets);
             Drive.Until(level, () => level.Bullets.Count == 0 && level.Player.Action == Enums.PlayerAction.Idle);
-            Assert.Equal(Enums.OilType.Normal, TileAt(level, 2, 13).Oil.OilType);
+            Assert.Equal(Enums.OilType.Fast, TileAt(level, 2, 13).Oil.OilType);
 
             level.Player.Direction = Enums.Direction.Up;
             Drive.Press(level, Keys.X);

@@ -117,7 +117,7 @@ namespace OilGame.Scenes
                     replays = null;
                 }
 
-                if (Globals.CurrentLevel < 76)
+                if (Globals.CurrentLevel < 75)
                 {
                     Globals.CurrentLevel++;
                 }
