@@ -38,6 +38,7 @@ namespace OilGame.Floors
             {
                 "OilType", "Time", "Offset"
             };
+            geyserTimer = Data[2];
         }
 
         /// <summary>

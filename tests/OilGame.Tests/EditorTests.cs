@@ -22,6 +22,7 @@ namespace OilGame.Tests
         {
             File.Delete(Names);
             File.Delete(Level60);
+            File.Delete(Level60 + ".tmp");
             base.Dispose();
         }
 
@@ -161,6 +162,24 @@ namespace OilGame.Tests
             Drive.Press(menu, Keys.Enter);
             PlayableLevel level = Assert.IsType<PlayableLevel>(Globals.NextScene);
             Assert.Equal(Enums.BlockType.Torch, level.LevelChunks[0].Tiles[3, 4].Block.BlockType);
+        }
+
+        [Fact]
+        public void ASaveThatCannotBeWrittenKeepsTheLevelItsReplaysAndItsUnsavedChanges()
+        {
+            File.WriteAllText(Level60, "saved before");
+            Drive.Press(new EditMenuScene(), Keys.Enter);
+            EditableLevel editor = Assert.IsType<EditableLevel>(Globals.NextScene);
+            Call(editor, "GoToMenu", Enums.MenuType.Player);
+            Call(editor, "MapLeftMouseUp", new Location(editor.LevelChunks[0], 2, 2));
+            Call(editor, "GoToMenu", Enums.MenuType.Home);
+            Directory.CreateDirectory(Path.Combine("Replays", "60"));
+            File.CreateSymbolicLink(Level60 + ".tmp", "/dev/full");             // a full disk
+
+            Call(editor, "MenuClicked", 9);                                  // Save
+            Assert.True(Private<bool>(editor, "unsaved"));
+            Assert.True(Directory.Exists(Path.Combine("Replays", "60")));
+            Assert.Equal("saved before", File.ReadAllText(Level60));
         }
 
         [Fact]

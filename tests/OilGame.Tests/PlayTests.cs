@@ -147,6 +147,13 @@ namespace OilGame.Tests
             Globals.CurrentLevel = 1;
             Drive.Press(replays, Keys.Down);
             Assert.Equal(1, Globals.CurrentLevel);
+
+            Directory.CreateDirectory(Path.Combine("Replays", "2"));
+            Drive.Press(replays, Keys.Up);                                  // a replay folder left empty
+            Assert.Equal(2, Globals.CurrentLevel);
+            Globals.NextScene = null;
+            Drive.Press(replays, Keys.Enter);
+            Assert.Null(Globals.NextScene);
         }
 
         [Fact]

@@ -128,12 +128,17 @@ namespace OilGame.Tests
         }
 
         [Fact]
-        public void AnOilGeyserPutsItsOilOnItsTileEveryPeriod()
+        public void AnOilGeyserPutsItsOilOnItsTileEveryPeriodAfterItsOffset()
         {
             PlayableLevel level = StartStage1();
             TileAt(level, 10, 3).Floor = Tile.CreateFloor(Enums.FloorType.OilGeyser, new[] { (int)Enums.OilType.Fast, 8, 0 });
+            TileAt(level, 12, 3).Floor = Tile.CreateFloor(Enums.FloorType.OilGeyser, new[] { (int)Enums.OilType.Fast, 8, 10 });
 
-            Frames(level, 8 * Globals.ActionTime - 1);
+            Frames(level, 8 * Globals.ActionTime - 11);
+            Assert.Equal(Enums.OilType.None, TileAt(level, 12, 3).Oil.OilType);
+            Drive.Frame(level);
+            Assert.Equal(Enums.OilType.Fast, TileAt(level, 12, 3).Oil.OilType);
+            Frames(level, 9);
             Assert.Equal(Enums.OilType.None, TileAt(level, 10, 3).Oil.OilType);
             Drive.Frame(level);
             Assert.Equal(Enums.OilType.Fast, TileAt(level, 10, 3).Oil.OilType);

@@ -768,9 +768,13 @@ namespace OilGame.Scenes
                             GoToMenu(Enums.MenuType.New);
                             break;
                         case 9:
-                            DeleteAllReplays();
-                            Save();
-                            unsaved = false;
+                            try
+                            {
+                                Save();
+                                DeleteAllReplays();
+                                unsaved = false;
+                            }
+                            catch (Exception) { }
                             break;
                         case 10:
                             GoToMenu(Enums.MenuType.Exit);
@@ -2092,7 +2096,7 @@ namespace OilGame.Scenes
             if (!Directory.Exists("Data" + Path.DirectorySeparatorChar + "Levels" + Path.DirectorySeparatorChar))
                 Directory.CreateDirectory("Data" + Path.DirectorySeparatorChar + "Levels" + Path.DirectorySeparatorChar);
 
-            using (FileStream fs = File.Create(filePath))
+            using (FileStream fs = File.Create(filePath + ".tmp"))
             using (StreamWriter output = new StreamWriter(fs))
             {
                 try
@@ -2166,12 +2170,12 @@ namespace OilGame.Scenes
                             collectible.Location.Position.Y + "|");
                     }
                 }
-                catch (Exception) { }
                 finally
                 {
                     output.Close();
                 }
             }
+            File.Move(filePath + ".tmp", filePath, true);
         }
 
         public override void Load(int levelNum)

@@ -146,6 +146,8 @@ namespace OilGame.Scenes
             string replayPath = "Replays" + Path.DirectorySeparatorChar + Globals.CurrentLevel + Path.DirectorySeparatorChar;
 
             replays = Directory.GetFiles(replayPath);
+            if (replays.Length == 0)
+                return;
             setReplayName();
 
             choosingReplays = true;
@@ -208,7 +210,8 @@ namespace OilGame.Scenes
                 int amount = directoryInfo.GetFiles().Length;
                 chooseLevel();
                 spriteBatch.DrawString(Textures.DebugFont, amount + " Replays Available", new Vector2(100, 150), Color.White);
-                spriteBatch.DrawString(Textures.DebugFont, "Watch replay saved on: " + time.ToLongDateString() + " " + time.ToLongTimeString() + ".", new Vector2(100, 200), Color.White);
+                if (choosingReplays)
+                    spriteBatch.DrawString(Textures.DebugFont, "Watch replay saved on: " + time.ToLongDateString() + " " + time.ToLongTimeString() + ".", new Vector2(100, 200), Color.White);
             }
 
             spriteBatch.DrawString(Textures.DebugFont, "Press UP of DOWN to change levels", new Vector2(100, 300), Color.White);
