@@ -635,6 +635,7 @@ namespace OilGame
                     }
                     catch (Exception)
                     {
+                        levelIcon.Add(null);
                     }
                 
 
@@ -642,6 +643,7 @@ namespace OilGame
 
             Black = content.Load<Texture2D>("ScreenEffect/Black");
             Gray = content.Load<Texture2D>("ScreenEffect/Gray");
+            spriteBatch.Dispose();
         }
 
 

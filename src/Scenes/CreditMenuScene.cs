@@ -70,19 +70,19 @@ namespace OilGame.Scenes
                 spriteBatch.DrawString(Textures.DebugFontBig, "Creative Director", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Creative Director").X / 2), 300), Color.Yellow);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Alex Carter", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Alex Carter").X / 2), 350), Color.GhostWhite);
             }
-            else if (changeString > 400 && changeString < 800)
+            else if (changeString >= 400 && changeString < 800)
             {
                 spriteBatch.DrawString(Textures.DebugFontBig, "Producer", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Producer").X / 2), 300), Color.Orange);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Morgan Blake", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Morgan Blake").X / 2), 350), Color.GhostWhite);
             }
-            else if (changeString > 800 && changeString < 1200)
+            else if (changeString >= 800 && changeString < 1200)
             {
                 spriteBatch.DrawString(Textures.DebugFontBig, "Designers", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Designers").X / 2), 250), Color.Red);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Casey Rowan", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Casey Rowan").X / 2), 300), Color.GhostWhite);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Jordan Hale", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Jordan Hale").X / 2), 350), Color.GhostWhite);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Riley Dunn", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Riley Dunn").X / 2), 400), Color.GhostWhite);
             }
-            else if (changeString > 1200 && changeString < 1600)
+            else if (changeString >= 1200 && changeString < 1600)
             {
                 spriteBatch.DrawString(Textures.DebugFontBig, "Programmers", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Programmers").X / 2), 100), Color.Yellow);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Avery Stone", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Avery Stone").X / 2), 150), Color.GhostWhite);
@@ -95,7 +95,7 @@ namespace OilGame.Scenes
                 spriteBatch.DrawString(Textures.DebugFontBig, "Skyler Moss", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Skyler Moss").X / 2), 500), Color.GhostWhite);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Parker Lane", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Parker Lane").X / 2), 550), Color.GhostWhite);
             }
-            else if (changeString > 1600 && changeString < 2000)
+            else if (changeString >= 1600 && changeString < 2000)
             {
                 spriteBatch.DrawString(Textures.DebugFontBig, "Artists", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Artists").X / 2), 200), Color.Orange);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Dana Whitfield", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Dana Whitfield").X / 2), 250), Color.GhostWhite);
@@ -103,7 +103,7 @@ namespace OilGame.Scenes
                 spriteBatch.DrawString(Textures.DebugFontBig, "Jordan Hale", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Jordan Hale").X / 2), 350), Color.GhostWhite);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Emery Vale", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Emery Vale").X / 2), 400), Color.GhostWhite);
             }
-            else if (changeString > 2000 && changeString < 2400)
+            else if (changeString >= 2000 && changeString < 2400)
             {
                 spriteBatch.DrawString(Textures.DebugFontBig, "Music", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Music").X / 2), 150), Color.Red);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Kevin Macleod", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Kevin Macleod").X / 2), 200), Color.GhostWhite);
@@ -116,7 +116,7 @@ namespace OilGame.Scenes
                 spriteBatch.DrawString(Textures.DebugFontBig, "\"Oil Final\"", new Vector2(640 - (Textures.DebugFontBig.MeasureString("\"Oil Final\"").X / 2), 490), Color.GhostWhite);
                 spriteBatch.DrawString(Textures.DebugFontBig, "\"Western Oil\"", new Vector2(640 - (Textures.DebugFontBig.MeasureString("\"Western Oil\"").X / 2), 525), Color.GhostWhite);
             }
-            else if (changeString > 2400 && changeString < 2800)
+            else if (changeString >= 2400 && changeString < 2800)
             {
                 spriteBatch.DrawString(Textures.DebugFontBig, "Music", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Music").X / 2), 200), Color.Red);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Sam Corwin", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Sam Corwin").X / 2), 250), Color.GhostWhite);
@@ -125,13 +125,13 @@ namespace OilGame.Scenes
                 spriteBatch.DrawString(Textures.DebugFontBig, "\"Ridin' in the Breeze\"", new Vector2(640 - (Textures.DebugFontBig.MeasureString("\"Ridin' in the Breeze\"").X / 2), 355), Color.GhostWhite);
                 spriteBatch.DrawString(Textures.DebugFontBig, "\"Victory\"", new Vector2(640 - (Textures.DebugFontBig.MeasureString("\"Victory\"").X / 2), 390), Color.GhostWhite);
             }
-            else if (changeString > 2800 && changeString < 3200)
+            else if (changeString >= 2800 && changeString < 3200)
             {
                 spriteBatch.DrawString(Textures.DebugFontBig, "Sound", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Sound").X / 2), 250), Color.Orange);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Jordan Hale", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Jordan Hale").X / 2), 300), Color.GhostWhite);
                 spriteBatch.DrawString(Textures.DebugFontBig, "FreeSound.org", new Vector2(640 - (Textures.DebugFontBig.MeasureString("FreeSound.org").X / 2), 350), Color.GhostWhite);
             }
-            else if (changeString > 3200 && changeString < 3600)
+            else if (changeString >= 3200 && changeString <= 3600)
             {
                 spriteBatch.DrawString(Textures.DebugFontBig, "Special Thanks", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Special Thanks").X / 2), 250), Color.Green);
                 spriteBatch.DrawString(Textures.DebugFontBig, "Noa Pryce", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Noa Pryce").X / 2), 300), Color.GhostWhite);

@@ -141,6 +141,8 @@ namespace OilGame.Scenes
                     }
                     this.replay = true;
                     this.replayIndex = index % files.Length;
+                    Globals.attempts[this.LevelNum]--; // watching is no attempt: undo StartLevel's count
+                    r.Close();
 
                 }
                 catch (Exception)

@@ -199,8 +199,8 @@ namespace OilGame.Tests
             Globals.numberOfWins[4] = 1;
             Globals.bestTime[5] = 500;
 
-            Assert.False(new LevelLock(true, 0, 300, new Conditions[0]).CheckUnlock());
-            Assert.True(new LevelLock(true, 0, 299, new Conditions[0]).CheckUnlock());
+            Assert.False(new LevelLock(true, 0, 301, new Conditions[0]).CheckUnlock());
+            Assert.True(new LevelLock(true, 0, 300, new Conditions[0]).CheckUnlock());
 
             Assert.True(Lock(new Conditions(4, (int)Enums.CompletionType.LevelCompletion, 0, 0)).CheckUnlock());
             Assert.False(Lock(new Conditions(6, (int)Enums.CompletionType.LevelCompletion, 0, 0)).CheckUnlock());

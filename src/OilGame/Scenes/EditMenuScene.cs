@@ -51,7 +51,7 @@ namespace OilGame.Scenes
                     }
                     else if (Globals.IsKeyPressed(Enums.Decision.Left))
                     {
-                        if (Globals.CurrentLevel - 10 > 56)
+                        if (Globals.CurrentLevel - 10 > 54)
                         {
                             Globals.CurrentLevel -= 10;
                             AdjustScrolling();

@@ -236,7 +236,10 @@ namespace OilGame.Scenes
             {
                 // Clicked on something.  Which thing?
                 if (GetMenuButtonClicked() > -1)
+                {
                     MenuClicked(GetMenuButtonClicked());
+                    startPoint = null;
+                }
                 else if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height ||
                     startPoint != null)
                 {
@@ -263,7 +266,10 @@ namespace OilGame.Scenes
             {
                 // Clicked on something.  Which thing?
                 if (GetMenuButtonClicked() > -1)
+                {
+                    startPoint = null;
                     return;
+                }
                 else if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height ||
                     startPoint != null)
                 {
@@ -1041,8 +1047,8 @@ namespace OilGame.Scenes
             SectionPoint corner = GetCameraCorner();
 
             Location loc = new Location(corner.Section,
-                (corner.Position.X + x) / 32,
-                (corner.Position.Y + y) / 32);
+                (int)Math.Floor(((double)corner.Position.X + x) / 32),
+                (int)Math.Floor(((double)corner.Position.Y + y) / 32));
 
             if (loc.Position.Y >= 0 && loc.Position.Y < 20)
             {
@@ -1440,7 +1446,7 @@ namespace OilGame.Scenes
                 for (int i = GhostPlayer.Location.Position.X - Enums.XTilesPerScreen / 2 - 2;
                     i < GhostPlayer.Location.Position.X + Enums.XTilesPerScreen / 2 + 2; i++)
                 {
-                    DrawFire(gameTime, new Location(Player.Location.Section, i, j),
+                    DrawFire(gameTime, new Location(GhostPlayer.Location.Section, i, j),
                         graphicsDevice, spriteBatch, true);
                 }
             }

@@ -52,7 +52,7 @@ namespace OilGame
                 {
                     total = total + Globals.totalPoints[c];
                 }
-                if (total <= this.globalPoints)
+                if (total < this.globalPoints)
                 {
                     return false;
                 }
