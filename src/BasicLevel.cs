@@ -60,20 +60,20 @@ namespace OilGame
                         LevelSection section = new LevelSection ();
                         for (int y = 0; y < 20; y++) {
                             for (int x = 0; x < 20; x++) {
-                                string[] floorData = parts [4].Split (';');
-                                int[] floorData2 = new int[floorData.Length];
-                                for (int i = 0; i < floorData.Length; i++) {
-                                    floorData2 [i] = floorData [i].ToInt ();
+                                string[] blockData = parts [4].Split (';');
+                                int[] blockValues = new int[blockData.Length];
+                                for (int i = 0; i < blockData.Length; i++) {
+                                    blockValues [i] = blockData [i].ToInt ();
                                 }
                                 
-                                string[] blockData = parts [1].Split (';');
-                                int[] blockData2 = new int[blockData.Length];
-                                for (int i = 0; i < blockData.Length; i++) {
-                                    blockData2 [i] = blockData [i].ToInt ();
+                                string[] floorData = parts [1].Split (';');
+                                int[] floorValues = new int[floorData.Length];
+                                for (int i = 0; i < floorData.Length; i++) {
+                                    floorValues [i] = floorData [i].ToInt ();
                                 }
                                 
                                 section.Tiles [x, y] =
-                                    new Tile ((Enums.FloorType)parts [0].ToInt (), blockData2, (Enums.BlockType)parts [3].ToInt (), floorData2, (Enums.OilType)parts [2].ToInt (), parts [5].ToInt ());
+                                    new Tile ((Enums.FloorType)parts [0].ToInt (), floorValues, (Enums.BlockType)parts [3].ToInt (), blockValues, (Enums.OilType)parts [2].ToInt (), parts [5].ToInt ());
                                 
                                 parts = file.ReadLine ().Split ('|');
                             }
@@ -114,13 +114,13 @@ namespace OilGame
                             }
                         }
                     }
-                    foreach (var SecCol in LevelChunks) {
+                    foreach (var section in LevelChunks) {
                         for (int x = 0; x < 20; x += 1) {
                             for (int y = 0; y < 20; y += 1) {
-                                if (SecCol.Tiles [x, y].Floor.FloorType == Enums.FloorType.Basic) {
-                                    int lowLevel = SecCol.Tiles [x, y].Floor.Data [0];
+                                if (section.Tiles [x, y].Floor.FloorType == Enums.FloorType.Basic) {
+                                    int lowLevel = section.Tiles [x, y].Floor.Data [0];
                                     for (int j = lowLevel + 1; j < 5; j++) {
-                                        SetBasicGround (new Location (SecCol, x, y), lowLevel, j);
+                                        SetBasicGround (new Location (section, x, y), lowLevel, j);
                                     }
                                 }
                             }
@@ -162,7 +162,7 @@ namespace OilGame
                         int[] floorData ={0},
                         blockData ={0};
                         section.Tiles [x, y] =
-                            new Tile (Enums.FloorType.Basic, blockData, Enums.BlockType.Empty, floorData, Enums.OilType.None, -1);
+                            new Tile (Enums.FloorType.Basic, floorData, Enums.BlockType.Empty, blockData, Enums.OilType.None, -1);
                     }
                 }
                 LevelChunks.Add (section);
@@ -189,8 +189,8 @@ namespace OilGame
                 } else if (!firstDiraxisGround && secondDiraxisGround) {
                     groundType = 2;
                 } else {
-                    bool diranyGround = IsGroundAtLevel (loc, dir, higherLevel);
-                    if (diranyGround) {
+                    bool diagonalGround = IsGroundAtLevel (loc, dir, higherLevel);
+                    if (diagonalGround) {
                         groundType = 4;
                     } else {
                         groundType = 0;
@@ -228,8 +228,8 @@ namespace OilGame
                 } else if (firstDiraxisGround && !secondDiraxisGround) {
                     groundType = 2;
                 } else {
-                    bool diranyGround = !IsTileTotal (loc, dir);
-                    if (diranyGround) {
+                    bool diagonalGround = !IsTileTotal (loc, dir);
+                    if (diagonalGround) {
                         groundType = 4;
                     } else {
                         groundType = 0;

@@ -707,15 +707,15 @@ namespace OilGame
 
             for (int m = 0; m < 4; m++)
             {
-                int dataVert = 0;
-                int dataHori = 0;
+                int offsetX = 0;
+                int offsetY = 0;
                 if (m == 2 || m == 3)
                 {
-                    dataVert = 16;
+                    offsetX = 16;
                 }
                 if (m == 0 || m == 3)
                 {
-                    dataHori = 16;
+                    offsetY = 16;
                 }
 
                 int num = 0;
@@ -737,7 +737,7 @@ namespace OilGame
                         break;
                 }
 
-                spriteBatch.Draw(tileset, new Vector2(dataVert, dataHori), new Rectangle(num * 16, m * 16, 16, 16), Color.White);
+                spriteBatch.Draw(tileset, new Vector2(offsetX, offsetY), new Rectangle(num * 16, m * 16, 16, 16), Color.White);
             }
 
             dict.Add(i * 1000 + j * 100 + k * 10 + l, temp);

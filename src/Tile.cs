@@ -16,10 +16,10 @@ namespace OilGame
             FireIntensity = -1;
             Oil = new TileOil();
         }
-        public Tile(Enums.FloorType floorType, int[] floorData, Enums.BlockType tileType, int[] tileData, Enums.OilType oilType, int fireStage)
+        public Tile(Enums.FloorType floorType, int[] floorData, Enums.BlockType blockType, int[] blockData, Enums.OilType oilType, int fireStage)
         {
             Floor = CreateFloor(floorType, floorData);
-            Block = CreateBlock(tileType, tileData);
+            Block = CreateBlock(blockType, blockData);
             if (fireStage >= 0)
                 FireIntensity = 800;
             else
@@ -27,9 +27,9 @@ namespace OilGame
             Oil = new TileOil(oilType);
         }
 
-        public static Blocks.IBlock CreateBlock(Enums.BlockType tileType, int[] data)
+        public static Blocks.IBlock CreateBlock(Enums.BlockType blockType, int[] data)
         {
-            switch (tileType)
+            switch (blockType)
             {
                 case Enums.BlockType.Empty:
                     return new Blocks.EmptyBlock(data);
@@ -80,9 +80,9 @@ namespace OilGame
             }
         }
 
-        public static Floors.IFloor CreateFloor(Enums.FloorType tileType, int[] data)
+        public static Floors.IFloor CreateFloor(Enums.FloorType floorType, int[] data)
         {
-            switch (tileType)
+            switch (floorType)
             {
                 case Enums.FloorType.Basic:
                     return new Floors.BasicFloor(data);

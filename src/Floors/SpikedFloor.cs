@@ -52,7 +52,7 @@ namespace OilGame.Floors
                 }
             }
             DataInfo = new string[] {
-                "UpTime", "DownTime", @"Offset"
+                "UpTime", "DownTime", "Offset"
             };
             spikeTimer = Data [2];
         }
@@ -84,54 +84,54 @@ namespace OilGame.Floors
                 IsHarmful = true;
                 AnimFrame = 0;
                 if ((spikeTimer % timeInterval) == Data [1] && Data [1] > 30) {
-                    int plocumx = loc.Position.X;
-                    int plocumy = loc.Position.Y;
+                    int spikeX = loc.Position.X;
+                    int spikeY = loc.Position.Y;
                     if(level.Player.Location.Section != loc.Section) {
                         var link = GetSectionLink(level.Player.Location.Section, loc.Section);
                         if(link != Enums.Direction.None) {
                             switch(link) {
                                 case Enums.Direction.Down:
-                                    plocumy+=20;
+                                    spikeY+=20;
                                 break;
                                 case Enums.Direction.Left:
-                                    plocumx-=20;
+                                    spikeX-=20;
                                 break;
                                 case Enums.Direction.Up:
-                                    plocumy-=20;
+                                    spikeY-=20;
                                 break;
                                 case Enums.Direction.Right:
-                                    plocumx+=20;
+                                    spikeX+=20;
                                 break;
                                 case Enums.Direction.DownLeft:
-                                    plocumy+=20;
-                                    plocumx-=20;
+                                    spikeY+=20;
+                                    spikeX-=20;
                                 break;
                                 case Enums.Direction.UpLeft:
-                                    plocumy-=20;
-                                    plocumx-=20;
+                                    spikeY-=20;
+                                    spikeX-=20;
                                 break;
                                 case Enums.Direction.UpRight:
-                                    plocumy-=20;
-                                    plocumx+=20;
+                                    spikeY-=20;
+                                    spikeX+=20;
                                 break;
                                 case Enums.Direction.DownRight:
-                                    plocumy+=20;
-                                    plocumx+=20;
+                                    spikeY+=20;
+                                    spikeX+=20;
                                 break;
                             }
-                            var temp = new Vector2(plocumx-level.Player.Location.Position.X, plocumy-level.Player.Location.Position.Y);
-                            var lenss = temp.Length();
-                            var volss = (1-System.Math.Pow(lenss/7f, 0.4))/1.2;
-                            if(lenss<7f && lenss>0) {
-                                Audio.GetSFX(17, 2).Play((float)volss, System.Math.Abs(temp.Y/25f), temp.X/7f);
+                            var offset = new Vector2(spikeX-level.Player.Location.Position.X, spikeY-level.Player.Location.Position.Y);
+                            var distance = offset.Length();
+                            var volume = (1-System.Math.Pow(distance/7f, 0.4))/1.2;
+                            if(distance<7f && distance>0) {
+                                Audio.GetSFX(17, 2).Play((float)volume, System.Math.Abs(offset.Y/25f), offset.X/7f);
                             }
                         }
                     } else {
-                    var temp = new Vector2(loc.Position.X-level.Player.Location.Position.X, loc.Position.Y-level.Player.Location.Position.Y);
-                    var lens = temp.Length();
-                    var vols = (1-System.Math.Pow(lens/7f, 0.4))/1.2;
-                    if(lens<7f && lens>0) {
-                    Audio.GetSFX(17, 2).Play((float)vols, System.Math.Abs(temp.Y/25f), temp.X/7f);
+                    var offset = new Vector2(loc.Position.X-level.Player.Location.Position.X, loc.Position.Y-level.Player.Location.Position.Y);
+                    var distance = offset.Length();
+                    var volume = (1-System.Math.Pow(distance/7f, 0.4))/1.2;
+                    if(distance<7f && distance>0) {
+                    Audio.GetSFX(17, 2).Play((float)volume, System.Math.Abs(offset.Y/25f), offset.X/7f);
                     }
                     }
                 }

@@ -24,14 +24,14 @@ namespace OilGame.Scenes
             {
                 if (!Globals.OldKeyboardState.IsKeyDown(Keys.Escape))
                 {
-                    moveToSpashScene();
+                    moveToSplashScene();
                     return;
                 }
             }
 
             if (changeString > 3600 || changeString < 0)
             {
-                moveToSpashScene();
+                moveToSplashScene();
                 return;
             }
 
@@ -50,7 +50,7 @@ namespace OilGame.Scenes
             Globals.NextScene = playMenuScene;
             return;
         }
-        private void moveToSpashScene()
+        private void moveToSplashScene()
         {
             SplashScene splashScene = new SplashScene();
             Globals.NextScene = splashScene;

@@ -165,8 +165,8 @@ namespace OilGame.Scenes
         {
             if (System.IO.File.Exists(prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + ".txt"))
             {
-                string temp_file = prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + ".txt";
-                System.IO.File.Move(temp_file, prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + "TEMPLevelLock.txt");
+                string sourceFile = prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + ".txt";
+                System.IO.File.Move(sourceFile, prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + "TEMPLevelLock.txt");
             }
 
             if (Globals.CurrentLevel > oldPos)
@@ -175,8 +175,8 @@ namespace OilGame.Scenes
                 {
                     if (System.IO.File.Exists(prependPath + "LevelLock" + Path.DirectorySeparatorChar + (i + 1) + ".txt"))
                     {
-                        string temp_file = prependPath + "LevelLock" + Path.DirectorySeparatorChar + (i + 1) + ".txt";
-                        System.IO.File.Move(temp_file, prependPath + "LevelLock" + Path.DirectorySeparatorChar + i + ".txt");
+                        string sourceFile = prependPath + "LevelLock" + Path.DirectorySeparatorChar + (i + 1) + ".txt";
+                        System.IO.File.Move(sourceFile, prependPath + "LevelLock" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                     else
                     {
@@ -190,8 +190,8 @@ namespace OilGame.Scenes
                 {
                     if (System.IO.File.Exists(prependPath + "LevelLock" + Path.DirectorySeparatorChar + (i - 1) + ".txt"))
                     {
-                        string temp_file = prependPath + "LevelLock" + Path.DirectorySeparatorChar + (i - 1) + ".txt";
-                        System.IO.File.Move(temp_file, prependPath + "LevelLock" + Path.DirectorySeparatorChar + i + ".txt");
+                        string sourceFile = prependPath + "LevelLock" + Path.DirectorySeparatorChar + (i - 1) + ".txt";
+                        System.IO.File.Move(sourceFile, prependPath + "LevelLock" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                     else
                     {
@@ -201,8 +201,8 @@ namespace OilGame.Scenes
             }
             if (System.IO.File.Exists(prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + "TEMPLevelLock.txt"))
             {
-                string temp_file = prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + "TEMPLevelLock.txt";
-                System.IO.File.Move(temp_file, prependPath + "LevelLock" + Path.DirectorySeparatorChar + Globals.CurrentLevel + ".txt");
+                string sourceFile = prependPath + "LevelLock" + Path.DirectorySeparatorChar + oldPos + "TEMPLevelLock.txt";
+                System.IO.File.Move(sourceFile, prependPath + "LevelLock" + Path.DirectorySeparatorChar + Globals.CurrentLevel + ".txt");
             }
         }
 
@@ -210,8 +210,8 @@ namespace OilGame.Scenes
         {
             if (System.IO.File.Exists(prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + ".txt"))
             {
-                string temp_file = prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + ".txt";
-                System.IO.File.Move(temp_file, prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + "TEMP.txt");
+                string sourceFile = prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + ".txt";
+                System.IO.File.Move(sourceFile, prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + "TEMP.txt");
             }
 
             if (Globals.CurrentLevel > oldPos)
@@ -220,8 +220,8 @@ namespace OilGame.Scenes
                 {
                     if (System.IO.File.Exists(prependPath + "Levels" + Path.DirectorySeparatorChar + (i + 1) + ".txt"))
                     {
-                        string temp_file = prependPath + "Levels" + Path.DirectorySeparatorChar + (i + 1) + ".txt";
-                        System.IO.File.Move(temp_file, prependPath + "Levels" + Path.DirectorySeparatorChar + i + ".txt");
+                        string sourceFile = prependPath + "Levels" + Path.DirectorySeparatorChar + (i + 1) + ".txt";
+                        System.IO.File.Move(sourceFile, prependPath + "Levels" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                     else
                     {
@@ -235,8 +235,8 @@ namespace OilGame.Scenes
                 {
                     if (System.IO.File.Exists(prependPath + "Levels" + Path.DirectorySeparatorChar + (i - 1) + ".txt"))
                     {
-                        string temp_file = prependPath + "Levels" + Path.DirectorySeparatorChar + (i - 1) + ".txt";
-                        System.IO.File.Move(temp_file, prependPath + "Levels" + Path.DirectorySeparatorChar + i + ".txt");
+                        string sourceFile = prependPath + "Levels" + Path.DirectorySeparatorChar + (i - 1) + ".txt";
+                        System.IO.File.Move(sourceFile, prependPath + "Levels" + Path.DirectorySeparatorChar + i + ".txt");
                     }
                     else
                     {
@@ -246,8 +246,8 @@ namespace OilGame.Scenes
             }
             if (System.IO.File.Exists(prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + "TEMP.txt"))
             {
-                string temp_file = prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + "TEMP.txt";
-                System.IO.File.Move(temp_file, prependPath + "Levels" + Path.DirectorySeparatorChar + Globals.CurrentLevel + ".txt");
+                string sourceFile = prependPath + "Levels" + Path.DirectorySeparatorChar + oldPos + "TEMP.txt";
+                System.IO.File.Move(sourceFile, prependPath + "Levels" + Path.DirectorySeparatorChar + Globals.CurrentLevel + ".txt");
             }
         }
 

@@ -284,19 +284,19 @@ namespace OilGame.Scenes
                         {
                             string currLine = reader.ReadLine();
                             bool tempIsLocked = !Globals.hasOpened[i];
-                            string[] more = currLine.Split('|');
-                            int tempConditionCount = more[0].ToInt();
-                            int tempGlobalPoints = more[1].ToInt();
+                            string[] header = currLine.Split('|');
+                            int tempConditionCount = header[0].ToInt();
+                            int tempGlobalPoints = header[1].ToInt();
                             Conditions[] tempConditions = new Conditions[tempConditionCount];
                             for (int j = 0; j < tempConditionCount; j++)
                             {
                                 currLine = reader.ReadLine();
-                                string[] even = currLine.Split('|');
-                                int levNum = even[0].ToInt();
-                                int levComp = even[1].ToInt();
-                                int numPoin = even[2].ToInt();
-                                int compTime = even[3].ToInt();
-                                tempConditions[j] = new Conditions(levNum, levComp, numPoin, compTime);
+                                string[] condition = currLine.Split('|');
+                                int levelNumber = condition[0].ToInt();
+                                int completionType = condition[1].ToInt();
+                                int numberOfPoints = condition[2].ToInt();
+                                int completionTime = condition[3].ToInt();
+                                tempConditions[j] = new Conditions(levelNumber, completionType, numberOfPoints, completionTime);
 
                             }
                             Globals.levelLocks[i] = new LevelLock(tempIsLocked, tempConditionCount, tempGlobalPoints, tempConditions);

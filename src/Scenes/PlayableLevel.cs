@@ -575,10 +575,10 @@ namespace OilGame.Scenes
 
                         if (Player.Location.Section != enemy.Location.Section)
                         {
-                            Enums.Direction boot = GetSectionLink(Player.Location.Section, enemy.Location.Section);
-                            if (boot != Enums.Direction.None)
+                            Enums.Direction link = GetSectionLink(Player.Location.Section, enemy.Location.Section);
+                            if (link != Enums.Direction.None)
                             {
-                                switch (boot)
+                                switch (link)
                                 {
                                     case Enums.Direction.Up:
                                         enemyY -= 20;
@@ -647,10 +647,10 @@ namespace OilGame.Scenes
 
                         if (Player.Location.Section != enemy.Location.Section)
                         {
-                            Enums.Direction boot = GetSectionLink(homeRange.Section, Player.Location.Section);
-                            if (boot != Enums.Direction.None)
+                            Enums.Direction link = GetSectionLink(homeRange.Section, Player.Location.Section);
+                            if (link != Enums.Direction.None)
                             {
-                                switch (boot)
+                                switch (link)
                                 {
                                     case Enums.Direction.Up:
                                         playerY -= 20;
@@ -792,10 +792,10 @@ namespace OilGame.Scenes
 
                             if (Player.Location.Section != enemy.Location.Section)
                             {
-                                Enums.Direction boot = GetSectionLink(range.Section, Player.Location.Section);
-                                if (boot != Enums.Direction.None)
+                                Enums.Direction link = GetSectionLink(range.Section, Player.Location.Section);
+                                if (link != Enums.Direction.None)
                                 {
-                                    switch (boot)
+                                    switch (link)
                                     {
                                         case Enums.Direction.Up:
                                             playerY -= 20;
@@ -1259,10 +1259,10 @@ namespace OilGame.Scenes
 
             if (loc1.Section != loc2.Section)
             {
-                Enums.Direction boot = GetSectionLink(loc1.Section, loc2.Section);
-                if (boot == Enums.Direction.None)
+                Enums.Direction link = GetSectionLink(loc1.Section, loc2.Section);
+                if (link == Enums.Direction.None)
                     return false;
-                switch (boot)
+                switch (link)
                 {
                     case Enums.Direction.Up:
                         otherY -= 20 * 4;
@@ -1317,10 +1317,10 @@ namespace OilGame.Scenes
 
             if (loc1.Section != loc2.Section)
             {
-                Enums.Direction boot = GetSectionLink(loc1.Section, loc2.Section);
-                if (boot == Enums.Direction.None)
+                Enums.Direction link = GetSectionLink(loc1.Section, loc2.Section);
+                if (link == Enums.Direction.None)
                     return false;
-                switch (boot)
+                switch (link)
                 {
                     case Enums.Direction.Up:
                         otherY -= 20 * 4;
@@ -1482,10 +1482,10 @@ namespace OilGame.Scenes
                         if (this.Player.Location.Section != section)
                         {
 
-                            Enums.Direction boot = this.GetSectionLink(this.Player.Location.Section, section);
-                            if (boot != Enums.Direction.None)
+                            Enums.Direction link = this.GetSectionLink(this.Player.Location.Section, section);
+                            if (link != Enums.Direction.None)
                             {
-                                switch (boot)
+                                switch (link)
                                 {
                                     case Enums.Direction.Up:
                                         y -= 20;
@@ -1696,10 +1696,10 @@ namespace OilGame.Scenes
                     int y = this.Bullets[i].Location.Position.Y;
                     if (this.Player.Location.Section != this.Bullets[i].Location.Section)
                     {
-                        Enums.Direction boot = this.GetSectionLink(this.Player.Location.Section, this.Bullets[i].Location.Section);
-                        if (boot != Enums.Direction.None)
+                        Enums.Direction link = this.GetSectionLink(this.Player.Location.Section, this.Bullets[i].Location.Section);
+                        if (link != Enums.Direction.None)
                         {
-                            switch (boot)
+                            switch (link)
                             {
                                 case Enums.Direction.Up:
                                     y -= 20;
@@ -1765,10 +1765,10 @@ namespace OilGame.Scenes
                     int y = this.Bullets[i].Location.Position.Y;
                     if (this.Player.Location.Section != this.Bullets[i].Location.Section)
                     {
-                        Enums.Direction boot = this.GetSectionLink(this.Player.Location.Section, this.Bullets[i].Location.Section);
-                        if (boot != Enums.Direction.None)
+                        Enums.Direction link = this.GetSectionLink(this.Player.Location.Section, this.Bullets[i].Location.Section);
+                        if (link != Enums.Direction.None)
                         {
-                            switch (boot)
+                            switch (link)
                             {
                                 case Enums.Direction.Up:
                                     y -= 20;
@@ -1938,10 +1938,10 @@ namespace OilGame.Scenes
                             int y = this.Bullets[i].Location.Position.Y;
                             if (this.Player.Location.Section != this.Bullets[i].Location.Section)
                             {
-                                Enums.Direction boot = this.GetSectionLink(this.Player.Location.Section, this.Bullets[i].Location.Section);
-                                if (boot != Enums.Direction.None)
+                                Enums.Direction link = this.GetSectionLink(this.Player.Location.Section, this.Bullets[i].Location.Section);
+                                if (link != Enums.Direction.None)
                                 {
-                                    switch (boot)
+                                    switch (link)
                                     {
                                         case Enums.Direction.Up:
                                             y -= 20;
@@ -2325,10 +2325,10 @@ namespace OilGame.Scenes
                         int y = Enemies[i].Location.Position.Y;
                         if (this.Player.Location.Section != this.Enemies[i].Location.Section)
                         {
-                            Enums.Direction boot = this.GetSectionLink(this.Player.Location.Section, this.Enemies[i].Location.Section);
-                            if (boot != Enums.Direction.None)
+                            Enums.Direction link = this.GetSectionLink(this.Player.Location.Section, this.Enemies[i].Location.Section);
+                            if (link != Enums.Direction.None)
                             {
-                                switch (boot)
+                                switch (link)
                                 {
                                     case Enums.Direction.Up:
                                         y -= 20;
