@@ -23,9 +23,7 @@ namespace OilGame
 
         public SectionPoint GetSectionPoint()
         {
-            SectionPoint sPoint = Location.ToSectionPoint();
-            sPoint.Position = new Point(sPoint.Position.X + 0, sPoint.Position.Y + 0);
-            return sPoint;
+            return Location.ToSectionPoint();
         }
     }
 }

@@ -61,7 +61,7 @@ namespace OilGame
             int x = newLoc.Position.X;
             int y = newLoc.Position.Y;
 
-            if (Action == OilGame.Enums.PlayerAction.Walk || Action == OilGame.Enums.PlayerAction.Tumble)
+            if (Action == PlayerAction.Walk || Action == PlayerAction.Tumble)
             {
                 if (Direction == Direction.Up || Direction == Direction.None)
                 {

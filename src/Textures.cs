@@ -672,19 +672,16 @@ namespace OilGame
                         bool nonTop = (m == 2 || m == 3);
                         if (nonLeft && nonTop)
                         {
-                            int vertiNum = 3;
-                            AddTotalTexture(spriteBatch, i, k, m, vertiNum, tileset, dict);
+                            AddTotalTexture(spriteBatch, i, k, m, 3, tileset, dict);
                             
                         }
                         else if (nonLeft)
                         {
-                            int vertiNum = 2;
-                            AddTotalTexture(spriteBatch, i, k, m, vertiNum, tileset, dict);
+                            AddTotalTexture(spriteBatch, i, k, m, 2, tileset, dict);
                         }
                         else if (nonTop)
                         {
-                            int vertiNum = 1;
-                            AddTotalTexture(spriteBatch, i, k, m, vertiNum, tileset, dict);
+                            AddTotalTexture(spriteBatch, i, k, m, 1, tileset, dict);
                         }
                         else
                         {

@@ -35,7 +35,7 @@ namespace OilGame.Blocks
 
         public bool Explodable
         {
-            get { return true; ; }
+            get { return true; }
         }
 
         public Enums.Direction FlammableDirection

@@ -19,7 +19,7 @@ namespace OilGame.Blocks
         public bool BlocksPlayer { get { return true; } }
         public bool Explodable { get { return false; } }
 
-        public Direction FlammableDirection { get { return OilGame.Enums.Direction.None; } }
+        public Direction FlammableDirection { get { return Direction.None; } }
 
         public int[] Data { get; set; }
         public string[] DataInfo { get; set; }

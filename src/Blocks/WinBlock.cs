@@ -26,7 +26,7 @@ namespace OilGame.Blocks
         public int Animation { get { return Data[0]; } }
         public int AnimFrame { get; set; }
 
-        public Direction FlammableDirection { get { return OilGame.Enums.Direction.None; } }
+        public Direction FlammableDirection { get { return Direction.None; } }
 
         #endregion Properties
 

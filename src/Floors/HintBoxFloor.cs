@@ -43,7 +43,6 @@ namespace OilGame.Floors
 
             FloorFuel = MaxFloorFuel;
 
-            int j = 0;
             string file = "Data" + Path.DirectorySeparatorChar + "Hints" + Path.DirectorySeparatorChar + Data[0] + ".txt";
             if (File.Exists(file))
             {
@@ -54,7 +53,6 @@ namespace OilGame.Floors
                     {
                         string line = sr.ReadLine();
                         HintText.Add(line);
-                        j++;
                     }
                 }
                 catch (Exception)

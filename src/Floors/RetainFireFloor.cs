@@ -12,7 +12,7 @@ namespace OilGame.Floors
         public int[] Data { get; set; }
         public string[] DataInfo { get; set; }
 
-        public Direction ForceDirection { get { return OilGame.Enums.Direction.None; } }
+        public Direction ForceDirection { get { return Direction.None; } }
 
         public bool IsHarmful { get { return false; } }
 

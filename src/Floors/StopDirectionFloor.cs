@@ -5,8 +5,8 @@ namespace OilGame.Floors
 {
     class StopDirectionFloor : IFloor
     {
-        public OilGame.Enums.FloorType FloorType { get { return Enums.FloorType.StopDirection; } }
-        public OilGame.Enums.Direction ForceDirection { get { return Enums.Direction.None; } }
+        public Enums.FloorType FloorType { get { return Enums.FloorType.StopDirection; } }
+        public Enums.Direction ForceDirection { get { return Enums.Direction.None; } }
         public bool IsHarmful { get { return false; } }
 
         public int MaxFloorFuel { get { return 0; } }

@@ -19,7 +19,6 @@ namespace OilGame.Scenes
                 return;
             }
 
-            ks = Globals.KeyboardState;
             if (ks.IsKeyDown(Keys.Escape))
             {
                 if (!Globals.OldKeyboardState.IsKeyDown(Keys.Escape))
@@ -48,13 +47,11 @@ namespace OilGame.Scenes
         {
             PlayMenuScene playMenuScene = new PlayMenuScene();
             Globals.NextScene = playMenuScene;
-            return;
         }
         private void moveToSplashScene()
         {
             SplashScene splashScene = new SplashScene();
             Globals.NextScene = splashScene;
-            return;
         }
 
         public void Draw(GameTime gameTime, GraphicsDevice graphicsDevice, SpriteBatch spriteBatch)

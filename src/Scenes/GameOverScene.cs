@@ -15,7 +15,6 @@ namespace OilGame.Scenes
                 moveToSplash();
                 return;
             }
-            ks = Globals.KeyboardState;
             if (ks.IsKeyDown(Keys.Escape))
             {
                 if (!Globals.OldKeyboardState.IsKeyDown(Keys.Escape))
@@ -28,12 +27,10 @@ namespace OilGame.Scenes
         {
             SplashScene splashScene = new SplashScene();
             Globals.NextScene = splashScene;
-            return;
         }
         private void moveToQuit()
         {
             System.Environment.Exit(0);
-            return;
         }
         public void Draw(GameTime gameTime, GraphicsDevice graphicsDevice, SpriteBatch spriteBatch)
         {

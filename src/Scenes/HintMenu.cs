@@ -22,7 +22,6 @@ namespace OilGame.Scenes
         
         public HintMenu (List<string> list)
         {
-            choices = new string[list.Count];
             choices = list.ToArray();
         }
     }

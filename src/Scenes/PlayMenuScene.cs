@@ -24,7 +24,7 @@ namespace OilGame.Scenes
         public PlayMenuScene()
         {
             LoadLevelNames();
-            Globals.DifficultySetting = OilGame.Enums.Difficulty.Normal;
+            Globals.DifficultySetting = Enums.Difficulty.Normal;
             AdjustScrolling();
             LoadLevelData();
             RefreshLevelData();

@@ -1372,9 +1372,9 @@ namespace OilGame.Scenes
             int newX = loc.Position.X;
             int newY = loc.Position.Y;
 
-            if ((int)loc.LocFraction.X >= 2)
+            if (loc.LocFraction.X >= 2)
                 newX += 1;
-            if ((int)loc.LocFraction.Y >= 2)
+            if (loc.LocFraction.Y >= 2)
                 newY += 1;
 
             Location l = new Location(loc.Section, newX, newY);
@@ -3336,9 +3336,9 @@ namespace OilGame.Scenes
         }
         private bool CanPlayerSeeObject(Location loc1, Location loc2)
         {
-            if (Math.Abs(loc1.Position.X - loc2.Position.X) > ((int)Enums.XTilesPerScreen / 2) + 2)
+            if (Math.Abs(loc1.Position.X - loc2.Position.X) > (Enums.XTilesPerScreen / 2) + 2)
                 return false;
-            if (Math.Abs(loc1.Position.Y - loc2.Position.Y) > ((int)Enums.YTilesPerScreen / 2) + 2)
+            if (Math.Abs(loc1.Position.Y - loc2.Position.Y) > (Enums.YTilesPerScreen / 2) + 2)
                 return false;
             return true;
         }
