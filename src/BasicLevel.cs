@@ -58,8 +58,8 @@ namespace OilGame
                     LevelChunks = new List<LevelSection> ();
                     for (int chunk = 0; chunk < chunks; chunk++) {
                         LevelSection section = new LevelSection ();
-                        for (int y = 0; y < 20; y++) {
-                            for (int x = 0; x < 20; x++) {
+                        for (int y = 0; y < Enums.TOTAL_SECTION_Y; y++) {
+                            for (int x = 0; x < Enums.TOTAL_SECTION_X; x++) {
                                 string[] blockData = parts [4].Split (';');
                                 int[] blockValues = new int[blockData.Length];
                                 for (int i = 0; i < blockData.Length; i++) {
@@ -106,8 +106,8 @@ namespace OilGame
                     }
                     #region Resolve Graphical References for blocks and floors.
                     foreach (var section in LevelChunks) {
-                        for(int x = 0; x < 20; x++) {
-                            for(int y = 0; y < 20; y++) {
+                        for(int x = 0; x < Enums.TOTAL_SECTION_X; x++) {
+                            for(int y = 0; y < Enums.TOTAL_SECTION_Y; y++) {
                                 if(section.Tiles[x,y].Block.BlockType == Enums.BlockType.Total) {
                                     SetTotalBlock(new Location (section, x,y));
                                 }
@@ -115,8 +115,8 @@ namespace OilGame
                         }
                     }
                     foreach (var section in LevelChunks) {
-                        for (int x = 0; x < 20; x += 1) {
-                            for (int y = 0; y < 20; y += 1) {
+                        for (int x = 0; x < Enums.TOTAL_SECTION_X; x += 1) {
+                            for (int y = 0; y < Enums.TOTAL_SECTION_Y; y += 1) {
                                 if (section.Tiles [x, y].Floor.FloorType == Enums.FloorType.Basic) {
                                     int lowLevel = section.Tiles [x, y].Floor.Data [0];
                                     for (int j = lowLevel + 1; j < 5; j++) {
@@ -157,8 +157,8 @@ namespace OilGame
             LevelChunks = new List<LevelSection> ();
             for (int chunk = 0; chunk < chunks; chunk++) {
                 LevelSection section = new LevelSection ();
-                for (int y = 0; y < 20; y++) {
-                    for (int x = 0; x < 20; x++) {
+                for (int y = 0; y < Enums.TOTAL_SECTION_Y; y++) {
+                    for (int x = 0; x < Enums.TOTAL_SECTION_X; x++) {
                         int[] floorData ={0},
                         blockData ={0};
                         section.Tiles [x, y] =
@@ -312,34 +312,34 @@ namespace OilGame
 
         public void AdjustOutOfSectionLocation (Location loc)
         {
-            while (loc.Position.X < 0 || loc.Position.Y < 0 || loc.Position.X >= 20 || loc.Position.Y >= 20) {
-                if (loc.Position.Y >= 0 && loc.Position.Y < 20) { // x is out of section, left or right exit
+            while (loc.Position.X < 0 || loc.Position.Y < 0 || loc.Position.X >= Enums.TOTAL_SECTION_X || loc.Position.Y >= Enums.TOTAL_SECTION_Y) {
+                if (loc.Position.Y >= 0 && loc.Position.Y < Enums.TOTAL_SECTION_Y) { // x is out of section, left or right exit
                     if (loc.Position.X < 0) {
-                        loc.Position = new Point (loc.Position.X + 20, loc.Position.Y);
+                        loc.Position = new Point (loc.Position.X + Enums.TOTAL_SECTION_X, loc.Position.Y);
                         loc.Section = loc.Section.AdjacentSegments [1];
-                    } else if (loc.Position.X >= 20) {
-                        loc.Position = new Point (loc.Position.X - 20, loc.Position.Y);
+                    } else if (loc.Position.X >= Enums.TOTAL_SECTION_X) {
+                        loc.Position = new Point (loc.Position.X - Enums.TOTAL_SECTION_X, loc.Position.Y);
                         loc.Section = loc.Section.AdjacentSegments [3];
                     }
-                } else if (loc.Position.X >= 0 && loc.Position.X < 20) { // y is out of section, up or down exit
+                } else if (loc.Position.X >= 0 && loc.Position.X < Enums.TOTAL_SECTION_X) { // y is out of section, up or down exit
                     if (loc.Position.Y < 0) {
-                        loc.Position = new Point (loc.Position.X, loc.Position.Y + 20);
+                        loc.Position = new Point (loc.Position.X, loc.Position.Y + Enums.TOTAL_SECTION_Y);
                         loc.Section = loc.Section.AdjacentSegments [2];
-                    } else if (loc.Position.Y >= 20) {
-                        loc.Position = new Point (loc.Position.X, loc.Position.Y - 20);
+                    } else if (loc.Position.Y >= Enums.TOTAL_SECTION_Y) {
+                        loc.Position = new Point (loc.Position.X, loc.Position.Y - Enums.TOTAL_SECTION_Y);
                         loc.Section = loc.Section.AdjacentSegments [0];
                     }
                 } else if (loc.Position.X < 0 && loc.Position.Y < 0) {
-                    loc.Position = new Point (loc.Position.X + 20, loc.Position.Y + 20);
+                    loc.Position = new Point (loc.Position.X + Enums.TOTAL_SECTION_X, loc.Position.Y + Enums.TOTAL_SECTION_Y);
                     loc.Section = loc.Section.AdjacentSegments [5];
-                } else if (loc.Position.X >= 20 && loc.Position.Y < 0) {
-                    loc.Position = new Point (loc.Position.X - 20, loc.Position.Y + 20);
+                } else if (loc.Position.X >= Enums.TOTAL_SECTION_X && loc.Position.Y < 0) {
+                    loc.Position = new Point (loc.Position.X - Enums.TOTAL_SECTION_X, loc.Position.Y + Enums.TOTAL_SECTION_Y);
                     loc.Section = loc.Section.AdjacentSegments [6];
-                } else if (loc.Position.X < 0 && loc.Position.Y >= 20) {
-                    loc.Position = new Point (loc.Position.X + 20, loc.Position.Y - 20);
+                } else if (loc.Position.X < 0 && loc.Position.Y >= Enums.TOTAL_SECTION_Y) {
+                    loc.Position = new Point (loc.Position.X + Enums.TOTAL_SECTION_X, loc.Position.Y - Enums.TOTAL_SECTION_Y);
                     loc.Section = loc.Section.AdjacentSegments [4];
-                } else if (loc.Position.X >= 20 && loc.Position.Y >= 20) {
-                    loc.Position = new Point (loc.Position.X - 20, loc.Position.Y - 20);
+                } else if (loc.Position.X >= Enums.TOTAL_SECTION_X && loc.Position.Y >= Enums.TOTAL_SECTION_Y) {
+                    loc.Position = new Point (loc.Position.X - Enums.TOTAL_SECTION_X, loc.Position.Y - Enums.TOTAL_SECTION_Y);
                     loc.Section = loc.Section.AdjacentSegments [7];
                 } 
                 if (loc.Section == null) {

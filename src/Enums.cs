@@ -10,8 +10,8 @@ namespace OilGame
         public const int SCREEN_X = 1280;
         public const int SCREEN_Y = 720;
 
-        public static int XTilesPerScreen { get { return 1280 / 32; } }
-        public static int YTilesPerScreen { get { return 720 / 32; } }
+        public static int XTilesPerScreen { get { return SCREEN_X / TILE_WIDTH; } }
+        public static int YTilesPerScreen { get { return SCREEN_Y / TILE_LENGTH; } }
 
         // For Level Generation
         public const int TOTAL_SECTION_X = 20;

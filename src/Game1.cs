@@ -71,8 +71,8 @@ namespace OilGame
             Globals.Controls[6].Add(Keys.LeftControl);
             Globals.Controls[6].Add(Keys.X);
             
-            graphics.PreferredBackBufferWidth = 1280;
-            graphics.PreferredBackBufferHeight = 720;
+            graphics.PreferredBackBufferWidth = Enums.SCREEN_X;
+            graphics.PreferredBackBufferHeight = Enums.SCREEN_Y;
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace OilGame
                 Globals.CurrentScene.Draw(gameTime, GraphicsDevice, spriteBatch);
 
                 if (!IsActive)
-                    spriteBatch.Draw(Textures.Black, new Rectangle(0, 0, 1280, 720), Color.Black * 0.4f);
+                    spriteBatch.Draw(Textures.Black, new Rectangle(0, 0, Enums.SCREEN_X, Enums.SCREEN_Y), Color.Black * 0.4f);
 
                 spriteBatch.End();
             }

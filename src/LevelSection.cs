@@ -11,7 +11,7 @@ namespace OilGame
         public LevelSection ()
         {
             AdjacentSegments = new LevelSection[8];
-            Tiles = new Tile[20, 20];
+            Tiles = new Tile[Enums.TOTAL_SECTION_X, Enums.TOTAL_SECTION_Y];
         }
     }
 }

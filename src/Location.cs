@@ -33,10 +33,10 @@ namespace OilGame
             int x = 0;
             int y = 0;
 
-            x += Position.X * 32;
-            y += Position.Y * 32;
-            x += LocFraction.X * 32 / 4;
-            y += LocFraction.Y * 32 / 4;
+            x += Position.X * Enums.TILE_WIDTH;
+            y += Position.Y * Enums.TILE_LENGTH;
+            x += LocFraction.X * Enums.TILE_WIDTH / Enums.TILE_PIECES;
+            y += LocFraction.Y * Enums.TILE_LENGTH / Enums.TILE_PIECES;
             
   
             sPoint.Position = new Point(x,y);

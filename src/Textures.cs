@@ -697,7 +697,7 @@ namespace OilGame
 
         private static void AddTotalTexture(SpriteBatch spriteBatch, int i, int j, int k, int l, Texture2D tileset, Dictionary<int, Texture2D> dict)
         {
-            RenderTarget2D temp = new RenderTarget2D(spriteBatch.GraphicsDevice, 32, 32);
+            RenderTarget2D temp = new RenderTarget2D(spriteBatch.GraphicsDevice, Enums.TILE_WIDTH, Enums.TILE_LENGTH);
             spriteBatch.GraphicsDevice.SetRenderTarget(temp);
             spriteBatch.GraphicsDevice.Clear(Color.Transparent);
             spriteBatch.Begin();

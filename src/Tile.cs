@@ -21,7 +21,7 @@ namespace OilGame
             Floor = CreateFloor(floorType, floorData);
             Block = CreateBlock(blockType, blockData);
             if (fireStage >= 0)
-                FireIntensity = 800;
+                FireIntensity = Enums.MAX_FIRE_INTENSITY;
             else
                 FireIntensity = -1;
             Oil = new TileOil(oilType);
@@ -110,19 +110,19 @@ namespace OilGame
             switch (oilType)
             {
                 case Enums.OilType.Normal:
-                    return 800 / Globals.ActionTime / 2;
+                    return Enums.MAX_FIRE_INTENSITY / Globals.ActionTime / 2;
                 case Enums.OilType.Fast:
-                    return 800 / Globals.ActionTime;
+                    return Enums.MAX_FIRE_INTENSITY / Globals.ActionTime;
                 case Enums.OilType.SemiFast:
-                    return 800 / Globals.ActionTime * 3 / 4;
+                    return Enums.MAX_FIRE_INTENSITY / Globals.ActionTime * 3 / 4;
                 case Enums.OilType.Slow:
-                    return 800 / Globals.ActionTime / 4;
+                    return Enums.MAX_FIRE_INTENSITY / Globals.ActionTime / 4;
                 case Enums.OilType.SuperFast:
-                    return 800 / Globals.ActionTime * 5 / 4;
+                    return Enums.MAX_FIRE_INTENSITY / Globals.ActionTime * 5 / 4;
                 case Enums.OilType.SuperSlow:
-                    return 800 / Globals.ActionTime / 8;
+                    return Enums.MAX_FIRE_INTENSITY / Globals.ActionTime / 8;
                 case Enums.OilType.Instant:
-                    return 800;
+                    return Enums.MAX_FIRE_INTENSITY;
             }
             return 0;
         }

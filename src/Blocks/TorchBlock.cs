@@ -96,8 +96,8 @@ namespace OilGame.Blocks
                     Data[2]--;
                     if(Data[2]<=0) {
                     	foreach (var sec in level.LevelChunks) {
-                    		for(int x = 0; x < 20; x++) {
-                    			for(int y = 0; y < 20; y++) {
+                    		for(int x = 0; x < Enums.TOTAL_SECTION_X; x++) {
+                    			for(int y = 0; y < Enums.TOTAL_SECTION_Y; y++) {
                                 	if(sec.Tiles[x,y].Block.BlockType == Enums.BlockType.TorchRemoved && Color == sec.Tiles[x,y].Block.Data[0]) {
                                     	sec.Tiles[x,y].Block.Data[1] = 0;
                                 	}
@@ -110,8 +110,8 @@ namespace OilGame.Blocks
                 } else {
                     Data[2] = MaxTime*Globals.ActionTime+1;
                     foreach (var sec in level.LevelChunks) {
-                    	for(int x = 0; x < 20; x++) {
-                    		for(int y = 0; y < 20; y++) {
+                    	for(int x = 0; x < Enums.TOTAL_SECTION_X; x++) {
+                    		for(int y = 0; y < Enums.TOTAL_SECTION_Y; y++) {
                             	if(sec.Tiles[x,y].Block.BlockType == Enums.BlockType.TorchRemoved && Color == sec.Tiles[x,y].Block.Data[0]) {
                                 	sec.Tiles[x,y].Block.Data[1] = 1;
                             	}

@@ -91,32 +91,32 @@ namespace OilGame.Floors
                         if(link != Enums.Direction.None) {
                             switch(link) {
                                 case Enums.Direction.Down:
-                                    spikeY+=20;
+                                    spikeY+=Enums.TOTAL_SECTION_Y;
                                 break;
                                 case Enums.Direction.Left:
-                                    spikeX-=20;
+                                    spikeX-=Enums.TOTAL_SECTION_X;
                                 break;
                                 case Enums.Direction.Up:
-                                    spikeY-=20;
+                                    spikeY-=Enums.TOTAL_SECTION_Y;
                                 break;
                                 case Enums.Direction.Right:
-                                    spikeX+=20;
+                                    spikeX+=Enums.TOTAL_SECTION_X;
                                 break;
                                 case Enums.Direction.DownLeft:
-                                    spikeY+=20;
-                                    spikeX-=20;
+                                    spikeY+=Enums.TOTAL_SECTION_Y;
+                                    spikeX-=Enums.TOTAL_SECTION_X;
                                 break;
                                 case Enums.Direction.UpLeft:
-                                    spikeY-=20;
-                                    spikeX-=20;
+                                    spikeY-=Enums.TOTAL_SECTION_Y;
+                                    spikeX-=Enums.TOTAL_SECTION_X;
                                 break;
                                 case Enums.Direction.UpRight:
-                                    spikeY-=20;
-                                    spikeX+=20;
+                                    spikeY-=Enums.TOTAL_SECTION_Y;
+                                    spikeX+=Enums.TOTAL_SECTION_X;
                                 break;
                                 case Enums.Direction.DownRight:
-                                    spikeY+=20;
-                                    spikeX+=20;
+                                    spikeY+=Enums.TOTAL_SECTION_Y;
+                                    spikeX+=Enums.TOTAL_SECTION_X;
                                 break;
                             }
                             var offset = new Vector2(spikeX-level.Player.Location.Position.X, spikeY-level.Player.Location.Position.Y);

@@ -57,7 +57,7 @@ namespace OilGame.Scenes
         public void Draw(GameTime gameTime, GraphicsDevice graphicsDevice, SpriteBatch spriteBatch)
         {
             graphicsDevice.Clear(Color.Black);
-            Rectangle sourceScreenRec = new Rectangle(0, 0, 1280, 720);
+            Rectangle sourceScreenRec = new Rectangle(0, 0, Enums.SCREEN_X, Enums.SCREEN_Y);
 
             spriteBatch.DrawString(Textures.DebugFontBig, "Credits", new Vector2(640 - (Textures.DebugFontBig.MeasureString("Credits").X / 2), 30), Color.White);
             int x = changeString * 2 % 200;

@@ -64,7 +64,7 @@ namespace OilGame.Scenes
                     }
                     else if (Globals.IsKeyPressed(Enums.Decision.Right))
                     {
-                        if (Globals.CurrentLevel + 10 < 76)
+                        if (Globals.CurrentLevel + 10 < Globals.MAX_LEVELS)
                         {
                             Globals.CurrentLevel += 10;
                             AdjustScrolling();
@@ -253,9 +253,9 @@ namespace OilGame.Scenes
 
         private void LoadLevelNames()
         {
-            levelNames = new string[76];
-            levelIcons = new int[76];
-            for (int i = 0; i < 76; i++)
+            levelNames = new string[Globals.MAX_LEVELS];
+            levelIcons = new int[Globals.MAX_LEVELS];
+            for (int i = 0; i < Globals.MAX_LEVELS; i++)
             {
                 levelNames[i] = "";
             }
@@ -266,7 +266,7 @@ namespace OilGame.Scenes
                 {
                     try
                     {
-                        for (int i = 0; i < 76; i++)
+                        for (int i = 0; i < Globals.MAX_LEVELS; i++)
                         {
                             string levelName = streamReader.ReadLine();
                             if (levelName != null)
@@ -290,7 +290,7 @@ namespace OilGame.Scenes
             using (FileStream fs = File.Create(path))
             {
                 StreamWriter writer = new StreamWriter(fs);
-                for (int i = 0; i < 76; i++)
+                for (int i = 0; i < Globals.MAX_LEVELS; i++)
                 {
                     writer.WriteLine(levelNames[i]);
                     writer.WriteLine(levelIcons[i]);

@@ -240,7 +240,7 @@ namespace OilGame.Scenes
                     MenuClicked(GetMenuButtonClicked());
                     startPoint = null;
                 }
-                else if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height ||
+                else if (Mouse.GetState().Y < Enums.SCREEN_Y - Textures.MenuBar.Height ||
                     startPoint != null)
                 {
                     Location loc = ScreenToLocation(
@@ -258,7 +258,7 @@ namespace OilGame.Scenes
                 if (GetMenuButtonClicked() > -1)
                     return;
 
-                if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height)
+                if (Mouse.GetState().Y < Enums.SCREEN_Y - Textures.MenuBar.Height)
                     MapLeftMouseDown(loc);
             }
             else if (mouseState.RightButton == ButtonState.Released &&
@@ -270,7 +270,7 @@ namespace OilGame.Scenes
                     startPoint = null;
                     return;
                 }
-                else if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height ||
+                else if (Mouse.GetState().Y < Enums.SCREEN_Y - Textures.MenuBar.Height ||
                     startPoint != null)
                 {
                     Location loc = ScreenToLocation(
@@ -285,7 +285,7 @@ namespace OilGame.Scenes
                 if (GetMenuButtonClicked() > -1)
                     return;
 
-                if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height)
+                if (Mouse.GetState().Y < Enums.SCREEN_Y - Textures.MenuBar.Height)
                 {
                     Location loc = ScreenToLocation(
                         Mouse.GetState().X, Mouse.GetState().Y);
@@ -301,9 +301,9 @@ namespace OilGame.Scenes
                 // Figure out your options
                 Point startPos = ToDrawnPoint(startPoint.ToSectionPoint());
                 int diffX = (int)Math.Floor(
-                    (((double)Mouse.GetState().X - startPos.X) / 32));
+                    (((double)Mouse.GetState().X - startPos.X) / Enums.TILE_WIDTH));
                 int diffY = (int)Math.Floor(
-                    (((double)Mouse.GetState().Y - startPos.Y) / 32));
+                    (((double)Mouse.GetState().Y - startPos.Y) / Enums.TILE_LENGTH));
 
                 int startX = Math.Min(startPoint.Position.X,
                     startPoint.Position.X + diffX);
@@ -358,9 +358,9 @@ namespace OilGame.Scenes
                 // Figure out your options
                 Point startPos = ToDrawnPoint(startPoint.ToSectionPoint());
                 int diffX = (int)Math.Floor(
-                    (((double)Mouse.GetState().X - startPos.X) / 32));
+                    (((double)Mouse.GetState().X - startPos.X) / Enums.TILE_WIDTH));
                 int diffY = (int)Math.Floor(
-                    (((double)Mouse.GetState().Y - startPos.Y) / 32));
+                    (((double)Mouse.GetState().Y - startPos.Y) / Enums.TILE_LENGTH));
 
                 int startX = Math.Min(startPoint.Position.X,
                     startPoint.Position.X + diffX);
@@ -418,9 +418,9 @@ namespace OilGame.Scenes
             {
                 case Enums.MenuType.Ground:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         int[] newData = new int[exampleFloor.Data.Length];
                         for (int i = 0; i < newData.Length; i++)
@@ -432,9 +432,9 @@ namespace OilGame.Scenes
                     break;
                 case Enums.MenuType.Block:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         int[] newData = new int[exampleBlock.Data.Length];
                         for (int i = 0; i < newData.Length; i++)
@@ -446,9 +446,9 @@ namespace OilGame.Scenes
                     break;
                 case Enums.MenuType.Oil:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
                             Oil = new TileOil((Enums.OilType)(selectedMenuIcon + 1));
@@ -457,20 +457,20 @@ namespace OilGame.Scenes
                     break;
                 case Enums.MenuType.Fire:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
-                            FireIntensity = 800;
+                            FireIntensity = Enums.MAX_FIRE_INTENSITY;
                         unsaved = true;
                     }
                     break;
                 case Enums.MenuType.Player:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         Player.Location.Section = loc.Section;
                         Player.Location.Position = loc.Position;
@@ -480,9 +480,9 @@ namespace OilGame.Scenes
                     break;
                 case Enums.MenuType.Collectible:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         // Remove any other collectibles here
                         for (int i = Collectibles.Count - 1; i >= 0; i--)
@@ -505,9 +505,9 @@ namespace OilGame.Scenes
                     break;
                 case Enums.MenuType.Enemy:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         // Remove any other enemies here
                         bool already = false;
@@ -558,9 +558,9 @@ namespace OilGame.Scenes
                         if (newDir != Enums.Direction.None)
                         {
                             LevelSection section = new LevelSection();
-                            for (int j = 0; j < 20; j++)
+                            for (int j = 0; j < Enums.TOTAL_SECTION_Y; j++)
                             {
-                                for (int i = 0; i < 20; i++)
+                                for (int i = 0; i < Enums.TOTAL_SECTION_X; i++)
                                 {
                                     section.Tiles[i, j] = new Tile(
                                         Enums.FloorType.Basic, new int[1],
@@ -588,9 +588,9 @@ namespace OilGame.Scenes
             {
                 case Enums.MenuType.Ground:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
                             Floor = Tile.CreateFloor(
@@ -600,9 +600,9 @@ namespace OilGame.Scenes
                     break;
                 case Enums.MenuType.Block:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
                             Block = Tile.CreateBlock(
@@ -612,9 +612,9 @@ namespace OilGame.Scenes
                     break;
                 case Enums.MenuType.Oil:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
                             Oil = new TileOil(Enums.OilType.None);
@@ -623,9 +623,9 @@ namespace OilGame.Scenes
                     break;
                 case Enums.MenuType.Fire:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
                             FireIntensity = -1;
@@ -634,9 +634,9 @@ namespace OilGame.Scenes
                     break;
                 case Enums.MenuType.Collectible:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         // Remove any other collectibles here
                         for (int i = Collectibles.Count - 1; i >= 0; i--)
@@ -655,9 +655,9 @@ namespace OilGame.Scenes
                     break;
                 case Enums.MenuType.Enemy:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         // Remove any other enemies here
                         for (int i = Enemies.Count - 1; i >= 0; i--)
@@ -676,9 +676,9 @@ namespace OilGame.Scenes
                     break;
                 case Enums.MenuType.Home:
                     if (loc.Section != null && loc.Position.X >= 0 &&
-                        loc.Position.X < 20 &&
+                        loc.Position.X < Enums.TOTAL_SECTION_X &&
                         loc.Position.Y >= 0 &&
-                        loc.Position.Y < 20)
+                        loc.Position.Y < Enums.TOTAL_SECTION_Y)
                     {
                         loc.Section.Tiles[loc.Position.X, loc.Position.Y].
                             Floor = Tile.CreateFloor(
@@ -1024,14 +1024,14 @@ namespace OilGame.Scenes
         {
             if (x < 0) x = 0;
             if (y < 0) y = 0;
-            if (x > 1280) x = 1280;
-            if (y > 720) y = 720;
+            if (x > Enums.SCREEN_X) x = Enums.SCREEN_X;
+            if (y > Enums.SCREEN_Y) y = Enums.SCREEN_Y;
 
             SectionPoint corner = GetCameraCorner();
 
             Location loc = new Location(corner.Section,
-                (int)Math.Floor(((double)corner.Position.X + x) / 32),
-                (int)Math.Floor(((double)corner.Position.Y + y) / 32));
+                (int)Math.Floor(((double)corner.Position.X + x) / Enums.TILE_WIDTH),
+                (int)Math.Floor(((double)corner.Position.Y + y) / Enums.TILE_LENGTH));
 
             AdjustOutOfRangeLocation(loc);
             return loc;
@@ -1041,29 +1041,29 @@ namespace OilGame.Scenes
         {
             if (x < 0) x = 0;
             if (y < 0) y = 0;
-            if (x > 1280) x = 1280;
-            if (y > 720) y = 720;
+            if (x > Enums.SCREEN_X) x = Enums.SCREEN_X;
+            if (y > Enums.SCREEN_Y) y = Enums.SCREEN_Y;
 
             SectionPoint corner = GetCameraCorner();
 
             Location loc = new Location(corner.Section,
-                (int)Math.Floor(((double)corner.Position.X + x) / 32),
-                (int)Math.Floor(((double)corner.Position.Y + y) / 32));
+                (int)Math.Floor(((double)corner.Position.X + x) / Enums.TILE_WIDTH),
+                (int)Math.Floor(((double)corner.Position.Y + y) / Enums.TILE_LENGTH));
 
-            if (loc.Position.Y >= 0 && loc.Position.Y < 20)
+            if (loc.Position.Y >= 0 && loc.Position.Y < Enums.TOTAL_SECTION_Y)
             {
                 if (loc.Position.X < 0)
                     return Enums.Direction.Left;
-                else if (loc.Position.X >= 20)
+                else if (loc.Position.X >= Enums.TOTAL_SECTION_X)
                     return Enums.Direction.Right;
                 else
                     return Enums.Direction.None;
             }
-            else if (loc.Position.X >= 0 && loc.Position.X < 20)
+            else if (loc.Position.X >= 0 && loc.Position.X < Enums.TOTAL_SECTION_X)
             {
                 if (loc.Position.Y < 0)
                     return Enums.Direction.Up;
-                else if (loc.Position.Y >= 20)
+                else if (loc.Position.Y >= Enums.TOTAL_SECTION_Y)
                     return Enums.Direction.Down;
                 else
                     return Enums.Direction.None;
@@ -1072,15 +1072,15 @@ namespace OilGame.Scenes
             {
                 return Enums.Direction.UpLeft;
             }
-            else if (loc.Position.X >= 20 && loc.Position.Y < 0)
+            else if (loc.Position.X >= Enums.TOTAL_SECTION_X && loc.Position.Y < 0)
             {
                 return Enums.Direction.UpRight;
             }
-            else if (loc.Position.X < 0 && loc.Position.Y >= 20)
+            else if (loc.Position.X < 0 && loc.Position.Y >= Enums.TOTAL_SECTION_Y)
             {
                 return Enums.Direction.DownLeft;
             }
-            else if (loc.Position.X >= 20 && loc.Position.Y >= 20)
+            else if (loc.Position.X >= Enums.TOTAL_SECTION_X && loc.Position.Y >= Enums.TOTAL_SECTION_Y)
             {
                 return Enums.Direction.DownRight;
             }
@@ -1242,8 +1242,8 @@ namespace OilGame.Scenes
                 Rectangle baseRectangle = Textures.GetFrameRectangle(
                     tileSheet, 0, Enums.Direction.None);
                 spriteBatch.Draw(tileSheet,
-                    new Vector2(pt.X + (32 - baseRectangle.Width) / 2,
-                        pt.Y + (32 - baseRectangle.Height) / 2),
+                    new Vector2(pt.X + (Enums.TILE_WIDTH - baseRectangle.Width) / 2,
+                        pt.Y + (Enums.TILE_LENGTH - baseRectangle.Height) / 2),
                     baseRectangle, Color.White);
 
                 if (tile.Block.BlockType != Enums.BlockType.Empty)
@@ -1253,8 +1253,8 @@ namespace OilGame.Scenes
                     baseRectangle = Textures.GetFrameRectangle(
                         tileSheet, 0, Enums.Direction.None);
                     spriteBatch.Draw(tileSheet,
-                        new Vector2(pt.X + (32 - baseRectangle.Width) / 2,
-                            pt.Y + (32 - baseRectangle.Height) / 2),
+                        new Vector2(pt.X + (Enums.TILE_WIDTH - baseRectangle.Width) / 2,
+                            pt.Y + (Enums.TILE_LENGTH - baseRectangle.Height) / 2),
                         baseRectangle, Color.White);
                 }
 
@@ -1282,16 +1282,16 @@ namespace OilGame.Scenes
                     }
 
                     spriteBatch.Draw(tileSheet,
-                        new Vector2(pt.X + (32 - baseRectangle.Width) / 2,
-                            pt.Y + (32 - baseRectangle.Height) / 2),
+                        new Vector2(pt.X + (Enums.TILE_WIDTH - baseRectangle.Width) / 2,
+                            pt.Y + (Enums.TILE_LENGTH - baseRectangle.Height) / 2),
                         baseRectangle, Color.White * alpha);
                 }
 
                 if (grid)
                 {
                     spriteBatch.Draw(Textures.Grid,
-                        new Vector2(pt.X + (32 - Textures.Grid.Width) / 2,
-                            pt.Y + (32 - Textures.Grid.Height) / 2),
+                        new Vector2(pt.X + (Enums.TILE_WIDTH - Textures.Grid.Width) / 2,
+                            pt.Y + (Enums.TILE_LENGTH - Textures.Grid.Height) / 2),
                         Color.White * 0.5f);
                 }
             }
@@ -1313,9 +1313,9 @@ namespace OilGame.Scenes
                     // Figure out your options
                     Point startPos = ToDrawnPoint(startPoint.ToSectionPoint());
                     int diffX = (int)Math.Floor(
-                        (((double)Mouse.GetState().X - startPos.X) / 32));
+                        (((double)Mouse.GetState().X - startPos.X) / Enums.TILE_WIDTH));
                     int diffY = (int)Math.Floor(
-                        (((double)Mouse.GetState().Y - startPos.Y) / 32));
+                        (((double)Mouse.GetState().Y - startPos.Y) / Enums.TILE_LENGTH));
 
                     int startX = Math.Min(startPoint.Position.X,
                         startPoint.Position.X + diffX);
@@ -1337,8 +1337,8 @@ namespace OilGame.Scenes
                             Point pt = ToDrawnPoint(newLoc.ToSectionPoint());
 
                             spriteBatch.Draw(currBrush,
-                                new Vector2(pt.X + (32 - currBrushRec.Width) / 2,
-                                    pt.Y + (32 - currBrushRec.Height) / 2),
+                                new Vector2(pt.X + (Enums.TILE_WIDTH - currBrushRec.Width) / 2,
+                                    pt.Y + (Enums.TILE_LENGTH - currBrushRec.Height) / 2),
                                 currBrushRec, Color.White * 0.5f,
                                 0, Vector2.Zero, 1, SpriteEffects.None, 0.5f);
                         }
@@ -1352,8 +1352,8 @@ namespace OilGame.Scenes
                     {
                         Point pt = ToDrawnPoint(ghostLocation.ToSectionPoint());
                         spriteBatch.Draw(currBrush,
-                            new Vector2(pt.X + (32 - currBrushRec.Width) / 2,
-                                pt.Y + (32 - currBrushRec.Height) / 2),
+                            new Vector2(pt.X + (Enums.TILE_WIDTH - currBrushRec.Width) / 2,
+                                pt.Y + (Enums.TILE_LENGTH - currBrushRec.Height) / 2),
                             currBrushRec, Color.White * 0.5f,
                             0, Vector2.Zero, 1, SpriteEffects.None, 0.5f);
                     }
@@ -1373,8 +1373,8 @@ namespace OilGame.Scenes
                     Texture2D enemySheet = Textures.GetEnemySheet(enemy.EnemyType, enemy.Action);
                     Rectangle enemyRectangle = Textures.GetFrameRectangle(enemySheet, 0, enemy.Direction);
                     spriteBatch.Draw(enemySheet,
-                        new Vector2(pt.X + (32 - enemyRectangle.Width) / 2,
-                            pt.Y + (32 - enemyRectangle.Height) / 2),
+                        new Vector2(pt.X + (Enums.TILE_WIDTH - enemyRectangle.Width) / 2,
+                            pt.Y + (Enums.TILE_LENGTH - enemyRectangle.Height) / 2),
                         enemyRectangle, Color.White);
                 }
             }
@@ -1401,8 +1401,8 @@ namespace OilGame.Scenes
                             Textures.GetTotalAnimFrames(
                             collectibleSheet, false), Enums.Direction.None);
                     spriteBatch.Draw(collectibleSheet,
-                        new Vector2(pt.X + (32 - collectibleRectangle.Width) / 2,
-                                pt.Y + (32 - collectibleRectangle.Height) / 2),
+                        new Vector2(pt.X + (Enums.TILE_WIDTH - collectibleRectangle.Width) / 2,
+                                pt.Y + (Enums.TILE_LENGTH - collectibleRectangle.Height) / 2),
                         collectibleRectangle, Color.White);
                 }
             }
@@ -1425,8 +1425,8 @@ namespace OilGame.Scenes
                     Player.Direction);
 
             spriteBatch.Draw(playerImageSheet,
-                new Vector2(pt.X + (32 - playerRectangle.Width) / 2,
-                    pt.Y + (32 - playerRectangle.Height) / 2),
+                new Vector2(pt.X + (Enums.TILE_WIDTH - playerRectangle.Width) / 2,
+                    pt.Y + (Enums.TILE_LENGTH - playerRectangle.Height) / 2),
                 playerRectangle, Color.White);
         }
 
@@ -1479,7 +1479,7 @@ namespace OilGame.Scenes
                     if (back)
                     {
                         int fireSheetIndex = tile.FireIntensity *
-                            4 / 800;
+                            4 / Enums.MAX_FIRE_INTENSITY;
                         Texture2D fireSheet = Textures.GetFireSheet(fireSheetIndex, true);
                         SpriteEffects spriteFlip = SpriteEffects.None;
 
@@ -1489,15 +1489,15 @@ namespace OilGame.Scenes
 
                         spriteBatch.Draw(fireSheet,
                             new Vector2(pt.Value.X +
-                                (32 - fireSheet.Width) / 2,
-                                pt.Value.Y + 32 - fireSheet.Height),
+                                (Enums.TILE_WIDTH - fireSheet.Width) / 2,
+                                pt.Value.Y + Enums.TILE_LENGTH - fireSheet.Height),
                             null, Color.White, 0f, Vector2.Zero,
                             1f, spriteFlip, 0f);
                     }
                     else
                     {
                         int fireSheetIndex = tile.FireIntensity *
-                            4 / 800;
+                            4 / Enums.MAX_FIRE_INTENSITY;
 
                         Texture2D fireSheet = Textures.GetFireSheet(fireSheetIndex, false);
                         SpriteEffects spriteFlip = SpriteEffects.None;
@@ -1508,8 +1508,8 @@ namespace OilGame.Scenes
 
                         spriteBatch.Draw(fireSheet,
                             new Vector2(pt.Value.X +
-                                (32 - fireSheet.Width) / 2,
-                                pt.Value.Y + 32 - fireSheet.Height),
+                                (Enums.TILE_WIDTH - fireSheet.Width) / 2,
+                                pt.Value.Y + Enums.TILE_LENGTH - fireSheet.Height),
                             null, Color.White, 0f, Vector2.Zero,
                             1f, spriteFlip, 0f);
                     }
@@ -1521,8 +1521,8 @@ namespace OilGame.Scenes
             SpriteBatch spriteBatch)
         {
             spriteBatch.Draw(Textures.MenuBar,
-                new Rectangle(0, 720 - Textures.MenuBar.Height,
-                    1280, Textures.MenuBar.Height),
+                new Rectangle(0, Enums.SCREEN_Y - Textures.MenuBar.Height,
+                    Enums.SCREEN_X, Textures.MenuBar.Height),
                 Color.White);
         }
 
@@ -1531,7 +1531,7 @@ namespace OilGame.Scenes
         {
             spriteBatch.DrawString(Textures.DebugFont,
                 "Menu: " + menuType,
-                new Vector2(10, 720 - Textures.MenuBar.Height + 6),
+                new Vector2(10, Enums.SCREEN_Y - Textures.MenuBar.Height + 6),
                 Color.Black);
 
             string toDraw = "";
@@ -1540,7 +1540,7 @@ namespace OilGame.Scenes
             switch (menuType)
             {
                 case Enums.MenuType.Oil:
-                    if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height)
+                    if (Mouse.GetState().Y < Enums.SCREEN_Y - Textures.MenuBar.Height)
                     {
                         Location loc = ScreenToLocation(Mouse.GetState().X, Mouse.GetState().Y);
                         if (loc.Section != null)
@@ -1551,7 +1551,7 @@ namespace OilGame.Scenes
                     toDraw += "Brush: " + (Enums.OilType)(selectedMenuIcon + 1);
                     break;
                 case Enums.MenuType.Collectible:
-                    if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height)
+                    if (Mouse.GetState().Y < Enums.SCREEN_Y - Textures.MenuBar.Height)
                     {
                         Location loc = ScreenToLocation(Mouse.GetState().X, Mouse.GetState().Y);
                         if (loc.Section != null)
@@ -1571,7 +1571,7 @@ namespace OilGame.Scenes
                     toDraw += "Brush: " + (Enums.CollectibleType)(selectedMenuIcon + 1);
                     break;
                 case Enums.MenuType.Enemy:
-                    if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height)
+                    if (Mouse.GetState().Y < Enums.SCREEN_Y - Textures.MenuBar.Height)
                     {
                         Location loc = ScreenToLocation(Mouse.GetState().X, Mouse.GetState().Y);
                         if (loc.Section != null)
@@ -1591,7 +1591,7 @@ namespace OilGame.Scenes
                     toDraw += "Brush: " + (Enums.EnemyType)(selectedMenuIcon + 1);
                     break;
                 case Enums.MenuType.Block:
-                    if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height)
+                    if (Mouse.GetState().Y < Enums.SCREEN_Y - Textures.MenuBar.Height)
                     {
                         Location loc = ScreenToLocation(Mouse.GetState().X, Mouse.GetState().Y);
                         if (loc.Section != null)
@@ -1618,7 +1618,7 @@ namespace OilGame.Scenes
                         exampleBlock.Data[blockDataIndex] + "]";
                     break;
                 case Enums.MenuType.Ground:
-                    if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height)
+                    if (Mouse.GetState().Y < Enums.SCREEN_Y - Textures.MenuBar.Height)
                     {
                         Location loc = ScreenToLocation(Mouse.GetState().X,
                             Mouse.GetState().Y);
@@ -1646,7 +1646,7 @@ namespace OilGame.Scenes
                         exampleFloor.Data[floorDataIndex] + "]";
                     break;
                 case Enums.MenuType.Delete:
-                    if (Mouse.GetState().Y < 720 - Textures.MenuBar.Height)
+                    if (Mouse.GetState().Y < Enums.SCREEN_Y - Textures.MenuBar.Height)
                     {
                         Location loc = ScreenToLocation(Mouse.GetState().X,
                             Mouse.GetState().Y);
@@ -1674,9 +1674,9 @@ namespace OilGame.Scenes
 
             spriteBatch.DrawString(Textures.DebugFont,
                 toDraw,
-                new Vector2(1280 - 10 -
+                new Vector2(Enums.SCREEN_X - 10 -
                 Textures.DebugFont.MeasureString(toDraw).X,
-                720 - Textures.MenuBar.Height + 6),
+                Enums.SCREEN_Y - Textures.MenuBar.Height + 6),
                 Color.Black);
         }
 
@@ -1955,29 +1955,29 @@ namespace OilGame.Scenes
         private void AdjustOutOfRangeLocation(Location loc)
         {
             // LEVEL SECTION ADJUSTMENTS
-            if (loc.Position.Y >= 0 && loc.Position.Y < 20)
+            if (loc.Position.Y >= 0 && loc.Position.Y < Enums.TOTAL_SECTION_Y)
             {
                 if (loc.Position.X < 0)
                 {
-                    loc.Position = new Point((loc.Position.X + 20) % 20, loc.Position.Y);
+                    loc.Position = new Point((loc.Position.X + Enums.TOTAL_SECTION_X) % Enums.TOTAL_SECTION_X, loc.Position.Y);
                     loc.Section = loc.Section.AdjacentSegments[1];
                 }
-                else if (loc.Position.X >= 20)
+                else if (loc.Position.X >= Enums.TOTAL_SECTION_X)
                 {
-                    loc.Position = new Point((loc.Position.X + 20) % 20, loc.Position.Y);
+                    loc.Position = new Point((loc.Position.X + Enums.TOTAL_SECTION_X) % Enums.TOTAL_SECTION_X, loc.Position.Y);
                     loc.Section = loc.Section.AdjacentSegments[3];
                 }
             }
-            else if (loc.Position.X >= 0 && loc.Position.X < 20)
+            else if (loc.Position.X >= 0 && loc.Position.X < Enums.TOTAL_SECTION_X)
             {
                 if (loc.Position.Y < 0)
                 {
-                    loc.Position = new Point(loc.Position.X, (loc.Position.Y + 20) % 20);
+                    loc.Position = new Point(loc.Position.X, (loc.Position.Y + Enums.TOTAL_SECTION_Y) % Enums.TOTAL_SECTION_Y);
                     loc.Section = loc.Section.AdjacentSegments[2];
                 }
-                else if (loc.Position.Y >= 20)
+                else if (loc.Position.Y >= Enums.TOTAL_SECTION_Y)
                 {
-                    loc.Position = new Point(loc.Position.X, (loc.Position.Y + 20) % 20);
+                    loc.Position = new Point(loc.Position.X, (loc.Position.Y + Enums.TOTAL_SECTION_Y) % Enums.TOTAL_SECTION_Y);
                     loc.Section = loc.Section.AdjacentSegments[0];
                 }
             }
@@ -1986,26 +1986,26 @@ namespace OilGame.Scenes
                 // Corners
                 if (loc.Position.X < 0 && loc.Position.Y < 0)
                 {
-                    loc.Position = new Point((loc.Position.X + 20) % 20,
-                        (loc.Position.Y + 20) % 20);
+                    loc.Position = new Point((loc.Position.X + Enums.TOTAL_SECTION_X) % Enums.TOTAL_SECTION_X,
+                        (loc.Position.Y + Enums.TOTAL_SECTION_Y) % Enums.TOTAL_SECTION_Y);
                     loc.Section = loc.Section.AdjacentSegments[5];
                 }
-                else if (loc.Position.X >= 20 && loc.Position.Y < 0)
+                else if (loc.Position.X >= Enums.TOTAL_SECTION_X && loc.Position.Y < 0)
                 {
-                    loc.Position = new Point((loc.Position.X + 20) % 20,
-                        (loc.Position.Y + 20) % 20);
+                    loc.Position = new Point((loc.Position.X + Enums.TOTAL_SECTION_X) % Enums.TOTAL_SECTION_X,
+                        (loc.Position.Y + Enums.TOTAL_SECTION_Y) % Enums.TOTAL_SECTION_Y);
                     loc.Section = loc.Section.AdjacentSegments[6];
                 }
-                else if (loc.Position.X < 0 && loc.Position.Y >= 20)
+                else if (loc.Position.X < 0 && loc.Position.Y >= Enums.TOTAL_SECTION_Y)
                 {
-                    loc.Position = new Point((loc.Position.X + 20) % 20,
-                        (loc.Position.Y + 20) % 20);
+                    loc.Position = new Point((loc.Position.X + Enums.TOTAL_SECTION_X) % Enums.TOTAL_SECTION_X,
+                        (loc.Position.Y + Enums.TOTAL_SECTION_Y) % Enums.TOTAL_SECTION_Y);
                     loc.Section = loc.Section.AdjacentSegments[4];
                 }
-                else if (loc.Position.X >= 20 && loc.Position.Y >= 20)
+                else if (loc.Position.X >= Enums.TOTAL_SECTION_X && loc.Position.Y >= Enums.TOTAL_SECTION_Y)
                 {
-                    loc.Position = new Point((loc.Position.X + 20) % 20,
-                        (loc.Position.Y + 20) % 20);
+                    loc.Position = new Point((loc.Position.X + Enums.TOTAL_SECTION_X) % Enums.TOTAL_SECTION_X,
+                        (loc.Position.Y + Enums.TOTAL_SECTION_Y) % Enums.TOTAL_SECTION_Y);
                     loc.Section = loc.Section.AdjacentSegments[7];
                 }
             }
@@ -2022,10 +2022,10 @@ namespace OilGame.Scenes
             if (loc.Position.Y < 0)
                 return false;
 
-            if (loc.Position.X >= 20)
+            if (loc.Position.X >= Enums.TOTAL_SECTION_X)
                 return false;
 
-            if (loc.Position.Y >= 20)
+            if (loc.Position.Y >= Enums.TOTAL_SECTION_Y)
                 return false;
 
             return true;
@@ -2063,10 +2063,10 @@ namespace OilGame.Scenes
 
             // Offset by the x/y of the level piece times the number of tiles there
             // times the size of each tile.
-            pieceX = pieceX * 20 * 32 -
+            pieceX = pieceX * Enums.TOTAL_SECTION_X * Enums.TILE_WIDTH -
                 GetCameraCorner().Position.X + sectionPoint.Position.X;
 
-            pieceY = pieceY * 20 * 32 -
+            pieceY = pieceY * Enums.TOTAL_SECTION_Y * Enums.TILE_LENGTH -
                 GetCameraCorner().Position.Y + sectionPoint.Position.Y;
 
             return new Point(pieceX, pieceY);
@@ -2116,9 +2116,9 @@ namespace OilGame.Scenes
                     // Do building data for each segment in the level
                     foreach (LevelSection section in LevelChunks)
                     {
-                        for (int j = 0; j < 20; j++)
+                        for (int j = 0; j < Enums.TOTAL_SECTION_Y; j++)
                         {
-                            for (int i = 0; i < 20; i++)
+                            for (int i = 0; i < Enums.TOTAL_SECTION_X; i++)
                             {
                                 string blockStr = "";
                                 for (int k = 0; k < section.Tiles[i, j].Block.Data.Length; k++)

@@ -107,7 +107,7 @@ namespace OilGame.Scenes
                 }
                 else if (Globals.IsKeyPressed(Enums.Decision.Right))
                 {
-                    if (Globals.CurrentLevel + 10 < 76)
+                    if (Globals.CurrentLevel + 10 < Globals.MAX_LEVELS)
                     {
                         Globals.CurrentLevel += 10;
                         AdjustScrolling();
@@ -188,17 +188,17 @@ namespace OilGame.Scenes
             {
                 scrollIndex = 1;
             }
-            else if (scrollIndex > (76 - 10))
+            else if (scrollIndex > (Globals.MAX_LEVELS - 10))
             {
-                scrollIndex = 76 - 10;
+                scrollIndex = Globals.MAX_LEVELS - 10;
             }
         }
 
         private void LoadLevelNames()
         {
             // default to x names, it has to be always set
-            levelNames = new string[76];
-            levelIcons = new int[76];
+            levelNames = new string[Globals.MAX_LEVELS];
+            levelIcons = new int[Globals.MAX_LEVELS];
 
             // blank 'em out cause we can be none-inclusive of files
             for (int i = 0; i < levelNames.Length; i++)
@@ -216,7 +216,7 @@ namespace OilGame.Scenes
             {
                 try
                 {
-                    for (int i = 0; i < 76; i++)
+                    for (int i = 0; i < Globals.MAX_LEVELS; i++)
                     {
                         string name = reader.ReadLine();
                         if (name != null) levelNames[i] = " " + name;
@@ -232,12 +232,12 @@ namespace OilGame.Scenes
 
         private void LoadLevelData()
         {
-            levelData = new string[76];
+            levelData = new string[Globals.MAX_LEVELS];
 
             totalScore = 0;
             totalTime = 0;
 
-            for (int i = 0; i < 76; i++)
+            for (int i = 0; i < Globals.MAX_LEVELS; i++)
             {
                 if (File.Exists("ProfileData" + Path.DirectorySeparatorChar + i + ".txt"))
                 {
@@ -271,9 +271,9 @@ namespace OilGame.Scenes
 
         private void CheckLevelLock()
         {
-            Globals.levelLocks = new LevelLock[76];
+            Globals.levelLocks = new LevelLock[Globals.MAX_LEVELS];
 
-            for (int i = 0; i < 76; i++)
+            for (int i = 0; i < Globals.MAX_LEVELS; i++)
             {
                 Globals.levelLocks[i] = new LevelLock();
                 if (File.Exists(prependPath +"LevelLock" + Path.DirectorySeparatorChar + i + ".txt"))

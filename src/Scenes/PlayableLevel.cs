@@ -107,7 +107,7 @@ namespace OilGame.Scenes
         // Start
         public void StartLevel(bool retry)
         {
-            this.Player.Lives = 3;
+            this.Player.Lives = Enums.START_LIVES;
             this.GamePhase = Enums.GamePhase.Start;
             currentMenu = null;
             if (!retry)
@@ -581,32 +581,32 @@ namespace OilGame.Scenes
                                 switch (link)
                                 {
                                     case Enums.Direction.Up:
-                                        enemyY -= 20;
+                                        enemyY -= Enums.TOTAL_SECTION_Y;
                                         break;
                                     case Enums.Direction.Down:
-                                        enemyY += 20;
+                                        enemyY += Enums.TOTAL_SECTION_Y;
                                         break;
                                     case Enums.Direction.Left:
-                                        enemyX -= 20;
+                                        enemyX -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.Right:
-                                        enemyX += 20;
+                                        enemyX += Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.UpLeft:
-                                        enemyY -= 20;
-                                        enemyX -= 20;
+                                        enemyY -= Enums.TOTAL_SECTION_Y;
+                                        enemyX -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.UpRight:
-                                        enemyY -= 20;
-                                        enemyX += 20;
+                                        enemyY -= Enums.TOTAL_SECTION_Y;
+                                        enemyX += Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.DownLeft:
-                                        enemyY += 20;
-                                        enemyX -= 20;
+                                        enemyY += Enums.TOTAL_SECTION_Y;
+                                        enemyX -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.DownRight:
-                                        enemyY += 20;
-                                        enemyX += 20;
+                                        enemyY += Enums.TOTAL_SECTION_Y;
+                                        enemyX += Enums.TOTAL_SECTION_X;
                                         break;
                                     default:
                                         break;
@@ -653,32 +653,32 @@ namespace OilGame.Scenes
                                 switch (link)
                                 {
                                     case Enums.Direction.Up:
-                                        playerY -= 20;
+                                        playerY -= Enums.TOTAL_SECTION_Y;
                                         break;
                                     case Enums.Direction.Down:
-                                        playerY += 20;
+                                        playerY += Enums.TOTAL_SECTION_Y;
                                         break;
                                     case Enums.Direction.Left:
-                                        playerX -= 20;
+                                        playerX -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.Right:
-                                        playerX += 20;
+                                        playerX += Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.UpLeft:
-                                        playerY -= 20;
-                                        playerX -= 20;
+                                        playerY -= Enums.TOTAL_SECTION_Y;
+                                        playerX -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.UpRight:
-                                        playerY -= 20;
-                                        playerX += 20;
+                                        playerY -= Enums.TOTAL_SECTION_Y;
+                                        playerX += Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.DownLeft:
-                                        playerY += 20;
-                                        playerX -= 20;
+                                        playerY += Enums.TOTAL_SECTION_Y;
+                                        playerX -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.DownRight:
-                                        playerY += 20;
-                                        playerX += 20;
+                                        playerY += Enums.TOTAL_SECTION_Y;
+                                        playerX += Enums.TOTAL_SECTION_X;
                                         break;
                                     default:
                                         break;
@@ -798,32 +798,32 @@ namespace OilGame.Scenes
                                     switch (link)
                                     {
                                         case Enums.Direction.Up:
-                                            playerY -= 20;
+                                            playerY -= Enums.TOTAL_SECTION_Y;
                                             break;
                                         case Enums.Direction.Down:
-                                            playerY += 20;
+                                            playerY += Enums.TOTAL_SECTION_Y;
                                             break;
                                         case Enums.Direction.Left:
-                                            playerX -= 20;
+                                            playerX -= Enums.TOTAL_SECTION_X;
                                             break;
                                         case Enums.Direction.Right:
-                                            playerX += 20;
+                                            playerX += Enums.TOTAL_SECTION_X;
                                             break;
                                         case Enums.Direction.UpLeft:
-                                            playerY -= 20;
-                                            playerX -= 20;
+                                            playerY -= Enums.TOTAL_SECTION_Y;
+                                            playerX -= Enums.TOTAL_SECTION_X;
                                             break;
                                         case Enums.Direction.UpRight:
-                                            playerY -= 20;
-                                            playerX += 20;
+                                            playerY -= Enums.TOTAL_SECTION_Y;
+                                            playerX += Enums.TOTAL_SECTION_X;
                                             break;
                                         case Enums.Direction.DownLeft:
-                                            playerY += 20;
-                                            playerX -= 20;
+                                            playerY += Enums.TOTAL_SECTION_Y;
+                                            playerX -= Enums.TOTAL_SECTION_X;
                                             break;
                                         case Enums.Direction.DownRight:
-                                            playerY += 20;
-                                            playerX += 20;
+                                            playerY += Enums.TOTAL_SECTION_Y;
+                                            playerX += Enums.TOTAL_SECTION_X;
                                             break;
                                         default:
                                             break;
@@ -1075,7 +1075,7 @@ namespace OilGame.Scenes
             if (check.LocFraction != Point.Zero)
                 return false;
 
-            if (check.Section.Tiles[check.Position.X, check.Position.Y].FireIntensity >= 800)
+            if (check.Section.Tiles[check.Position.X, check.Position.Y].FireIntensity >= Enums.MAX_FIRE_INTENSITY)
                 return true;
 
             return false;
@@ -1157,7 +1157,7 @@ namespace OilGame.Scenes
                         delegate(Location tileLoc)
                         {
                             Tile thisTile = tileLoc.Section.Tiles[tileLoc.Position.X, tileLoc.Position.Y];
-                            return (thisTile.Block.BlocksPlayer || thisTile.FireIntensity >= 800);
+                            return (thisTile.Block.BlocksPlayer || thisTile.FireIntensity >= Enums.MAX_FIRE_INTENSITY);
                         }
                         );
                 else
@@ -1265,32 +1265,32 @@ namespace OilGame.Scenes
                 switch (link)
                 {
                     case Enums.Direction.Up:
-                        otherY -= 20 * 4;
+                        otherY -= Enums.TOTAL_SECTION_Y * 4;
                         break;
                     case Enums.Direction.Down:
-                        otherY += 20 * 4;
+                        otherY += Enums.TOTAL_SECTION_Y * 4;
                         break;
                     case Enums.Direction.Left:
-                        otherX -= 20 * 4;
+                        otherX -= Enums.TOTAL_SECTION_X * 4;
                         break;
                     case Enums.Direction.Right:
-                        otherX += 20 * 4;
+                        otherX += Enums.TOTAL_SECTION_X * 4;
                         break;
                     case Enums.Direction.UpLeft:
-                        otherY -= 20 * 4;
-                        otherX -= 20 * 4;
+                        otherY -= Enums.TOTAL_SECTION_Y * 4;
+                        otherX -= Enums.TOTAL_SECTION_X * 4;
                         break;
                     case Enums.Direction.UpRight:
-                        otherY -= 20 * 4;
-                        otherX += 20 * 4;
+                        otherY -= Enums.TOTAL_SECTION_Y * 4;
+                        otherX += Enums.TOTAL_SECTION_X * 4;
                         break;
                     case Enums.Direction.DownLeft:
-                        otherY += 20 * 4;
-                        otherX -= 20 * 4;
+                        otherY += Enums.TOTAL_SECTION_Y * 4;
+                        otherX -= Enums.TOTAL_SECTION_X * 4;
                         break;
                     case Enums.Direction.DownRight:
-                        otherY += 20 * 4;
-                        otherX += 20 * 4;
+                        otherY += Enums.TOTAL_SECTION_Y * 4;
+                        otherX += Enums.TOTAL_SECTION_X * 4;
                         break;
                     default:
                         break;
@@ -1323,32 +1323,32 @@ namespace OilGame.Scenes
                 switch (link)
                 {
                     case Enums.Direction.Up:
-                        otherY -= 20 * 4;
+                        otherY -= Enums.TOTAL_SECTION_Y * 4;
                         break;
                     case Enums.Direction.Down:
-                        otherY += 20 * 4;
+                        otherY += Enums.TOTAL_SECTION_Y * 4;
                         break;
                     case Enums.Direction.Left:
-                        otherX -= 20 * 4;
+                        otherX -= Enums.TOTAL_SECTION_X * 4;
                         break;
                     case Enums.Direction.Right:
-                        otherX += 20 * 4;
+                        otherX += Enums.TOTAL_SECTION_X * 4;
                         break;
                     case Enums.Direction.UpLeft:
-                        otherY -= 20 * 4;
-                        otherX -= 20 * 4;
+                        otherY -= Enums.TOTAL_SECTION_Y * 4;
+                        otherX -= Enums.TOTAL_SECTION_X * 4;
                         break;
                     case Enums.Direction.UpRight:
-                        otherY -= 20 * 4;
-                        otherX += 20 * 4;
+                        otherY -= Enums.TOTAL_SECTION_Y * 4;
+                        otherX += Enums.TOTAL_SECTION_X * 4;
                         break;
                     case Enums.Direction.DownLeft:
-                        otherY += 20 * 4;
-                        otherX -= 20 * 4;
+                        otherY += Enums.TOTAL_SECTION_Y * 4;
+                        otherX -= Enums.TOTAL_SECTION_X * 4;
                         break;
                     case Enums.Direction.DownRight:
-                        otherY += 20 * 4;
-                        otherX += 20 * 4;
+                        otherY += Enums.TOTAL_SECTION_Y * 4;
+                        otherX += Enums.TOTAL_SECTION_X * 4;
                         break;
                     default:
                         break;
@@ -1456,12 +1456,12 @@ namespace OilGame.Scenes
 
             if (currentTile.FireIntensity > -1) // This tile is on fire!
             {
-                if (currentTile.FireIntensity < 800)
+                if (currentTile.FireIntensity < Enums.MAX_FIRE_INTENSITY)
                 {
                     int before = currentTile.FireIntensity;
 
                     if (currentTile.Block.IgnitionTime > 0)
-                        currentTile.FireIntensity += 800 / currentTile.Block.IgnitionTime;
+                        currentTile.FireIntensity += Enums.MAX_FIRE_INTENSITY / currentTile.Block.IgnitionTime;
 
                     if (playerTile == currentTile)
                     {
@@ -1476,9 +1476,9 @@ namespace OilGame.Scenes
                         currentTile.FireIntensity = -1;
                     }
                     
-                    if (currentTile.FireIntensity >= 800)
+                    if (currentTile.FireIntensity >= Enums.MAX_FIRE_INTENSITY)
                     {
-                        currentTile.FireIntensity = 800;
+                        currentTile.FireIntensity = Enums.MAX_FIRE_INTENSITY;
                         if (this.Player.Location.Section != section)
                         {
 
@@ -1488,32 +1488,32 @@ namespace OilGame.Scenes
                                 switch (link)
                                 {
                                     case Enums.Direction.Up:
-                                        y -= 20;
+                                        y -= Enums.TOTAL_SECTION_Y;
                                         break;
                                     case Enums.Direction.Down:
-                                        y += 20;
+                                        y += Enums.TOTAL_SECTION_Y;
                                         break;
                                     case Enums.Direction.Left:
-                                        x -= 20;
+                                        x -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.Right:
-                                        x += 20;
+                                        x += Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.UpLeft:
-                                        y -= 20;
-                                        x -= 20;
+                                        y -= Enums.TOTAL_SECTION_Y;
+                                        x -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.UpRight:
-                                        y -= 20;
-                                        x += 20;
+                                        y -= Enums.TOTAL_SECTION_Y;
+                                        x += Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.DownLeft:
-                                        y += 20;
-                                        x -= 20;
+                                        y += Enums.TOTAL_SECTION_Y;
+                                        x -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.DownRight:
-                                        y += 20;
-                                        x += 20;
+                                        y += Enums.TOTAL_SECTION_Y;
+                                        x += Enums.TOTAL_SECTION_X;
                                         break;
                                     default:
                                         break;
@@ -1539,8 +1539,8 @@ namespace OilGame.Scenes
                 }
                 else
                 {
-                    if (currentTile.FireIntensity > 800)
-                        currentTile.FireIntensity = 800;
+                    if (currentTile.FireIntensity > Enums.MAX_FIRE_INTENSITY)
+                        currentTile.FireIntensity = Enums.MAX_FIRE_INTENSITY;
 
                     if (!DoHitboxesCollide(this.Player.Location, new Location(section, x, y), 4, 4))
                     {
@@ -1633,20 +1633,20 @@ namespace OilGame.Scenes
             {
                 if (section.AdjacentSegments[(int)dir] == null)
                     return false;
-                Extensions.MoveInDirection((Enums.Direction)(((int)dir + 2) % 4), 20, ref x, ref y);
+                Extensions.MoveInDirection((Enums.Direction)(((int)dir + 2) % 4), Enums.TOTAL_SECTION_X, ref x, ref y);
                 section = section.AdjacentSegments[(int)dir];
             }
             if (y < 0 || y >= Enums.TOTAL_SECTION_Y)
             {
                 if (section.AdjacentSegments[(int)dir] == null)
                     return false;
-                Extensions.MoveInDirection((Enums.Direction)(((int)dir + 2) % 4), 20, ref x, ref y);
+                Extensions.MoveInDirection((Enums.Direction)(((int)dir + 2) % 4), Enums.TOTAL_SECTION_Y, ref x, ref y);
                 section = section.AdjacentSegments[(int)dir];
             }
 
             Tile currentTile = section.Tiles[x, y];
  
-            if (currentTile.FireIntensity >= 800)
+            if (currentTile.FireIntensity >= Enums.MAX_FIRE_INTENSITY)
                 return true;
             return false;
         }
@@ -1702,32 +1702,32 @@ namespace OilGame.Scenes
                             switch (link)
                             {
                                 case Enums.Direction.Up:
-                                    y -= 20;
+                                    y -= Enums.TOTAL_SECTION_Y;
                                     break;
                                 case Enums.Direction.Down:
-                                    y += 20;
+                                    y += Enums.TOTAL_SECTION_Y;
                                     break;
                                 case Enums.Direction.Left:
-                                    x -= 20;
+                                    x -= Enums.TOTAL_SECTION_X;
                                     break;
                                 case Enums.Direction.Right:
-                                    x += 20;
+                                    x += Enums.TOTAL_SECTION_X;
                                     break;
                                 case Enums.Direction.UpLeft:
-                                    y -= 20;
-                                    x -= 20;
+                                    y -= Enums.TOTAL_SECTION_Y;
+                                    x -= Enums.TOTAL_SECTION_X;
                                     break;
                                 case Enums.Direction.UpRight:
-                                    y -= 20;
-                                    x += 20;
+                                    y -= Enums.TOTAL_SECTION_Y;
+                                    x += Enums.TOTAL_SECTION_X;
                                     break;
                                 case Enums.Direction.DownLeft:
-                                    y += 20;
-                                    x -= 20;
+                                    y += Enums.TOTAL_SECTION_Y;
+                                    x -= Enums.TOTAL_SECTION_X;
                                     break;
                                 case Enums.Direction.DownRight:
-                                    y += 20;
-                                    x += 20;
+                                    y += Enums.TOTAL_SECTION_Y;
+                                    x += Enums.TOTAL_SECTION_X;
                                     break;
                                 default:
                                     break;
@@ -1771,32 +1771,32 @@ namespace OilGame.Scenes
                             switch (link)
                             {
                                 case Enums.Direction.Up:
-                                    y -= 20;
+                                    y -= Enums.TOTAL_SECTION_Y;
                                     break;
                                 case Enums.Direction.Down:
-                                    y += 20;
+                                    y += Enums.TOTAL_SECTION_Y;
                                     break;
                                 case Enums.Direction.Left:
-                                    x -= 20;
+                                    x -= Enums.TOTAL_SECTION_X;
                                     break;
                                 case Enums.Direction.Right:
-                                    x += 20;
+                                    x += Enums.TOTAL_SECTION_X;
                                     break;
                                 case Enums.Direction.UpLeft:
-                                    y -= 20;
-                                    x -= 20;
+                                    y -= Enums.TOTAL_SECTION_Y;
+                                    x -= Enums.TOTAL_SECTION_X;
                                     break;
                                 case Enums.Direction.UpRight:
-                                    y -= 20;
-                                    x += 20;
+                                    y -= Enums.TOTAL_SECTION_Y;
+                                    x += Enums.TOTAL_SECTION_X;
                                     break;
                                 case Enums.Direction.DownLeft:
-                                    y += 20;
-                                    x -= 20;
+                                    y += Enums.TOTAL_SECTION_Y;
+                                    x -= Enums.TOTAL_SECTION_X;
                                     break;
                                 case Enums.Direction.DownRight:
-                                    y += 20;
-                                    x += 20;
+                                    y += Enums.TOTAL_SECTION_Y;
+                                    x += Enums.TOTAL_SECTION_X;
                                     break;
                                 default:
                                     break;
@@ -1843,7 +1843,7 @@ namespace OilGame.Scenes
                         this.Bullets.RemoveAt(i);
                         break;
                     }
-                    else if (this.Bullets[i].Location.Section.Tiles[this.Bullets[i].Location.Position.X, this.Bullets[i].Location.Position.Y].FireIntensity == 800 && this.Bullets[i].Location.LocFraction == Point.Zero)
+                    else if (this.Bullets[i].Location.Section.Tiles[this.Bullets[i].Location.Position.X, this.Bullets[i].Location.Position.Y].FireIntensity == Enums.MAX_FIRE_INTENSITY && this.Bullets[i].Location.LocFraction == Point.Zero)
                     {
                         this.Bullets[i].ProjectileType = Enums.ProjectileType.FireArrow;
                     }
@@ -1886,7 +1886,7 @@ namespace OilGame.Scenes
                 }
                 else if (this.Bullets[i].ProjectileType < Enums.ProjectileType.Arrow)
                 {
-                    if (this.Bullets[i].Location.Section.Tiles[this.Bullets[i].Location.Position.X, this.Bullets[i].Location.Position.Y].FireIntensity == 800 && this.Bullets[i].Location.LocFraction == Point.Zero)
+                    if (this.Bullets[i].Location.Section.Tiles[this.Bullets[i].Location.Position.X, this.Bullets[i].Location.Position.Y].FireIntensity == Enums.MAX_FIRE_INTENSITY && this.Bullets[i].Location.LocFraction == Point.Zero)
                     {
                         this.Bullets.RemoveAt(i);
                         continue;
@@ -1944,32 +1944,32 @@ namespace OilGame.Scenes
                                     switch (link)
                                     {
                                         case Enums.Direction.Up:
-                                            y -= 20;
+                                            y -= Enums.TOTAL_SECTION_Y;
                                             break;
                                         case Enums.Direction.Down:
-                                            y += 20;
+                                            y += Enums.TOTAL_SECTION_Y;
                                             break;
                                         case Enums.Direction.Left:
-                                            x -= 20;
+                                            x -= Enums.TOTAL_SECTION_X;
                                             break;
                                         case Enums.Direction.Right:
-                                            x += 20;
+                                            x += Enums.TOTAL_SECTION_X;
                                             break;
                                         case Enums.Direction.UpLeft:
-                                            y -= 20;
-                                            x -= 20;
+                                            y -= Enums.TOTAL_SECTION_Y;
+                                            x -= Enums.TOTAL_SECTION_X;
                                             break;
                                         case Enums.Direction.UpRight:
-                                            y -= 20;
-                                            x += 20;
+                                            y -= Enums.TOTAL_SECTION_Y;
+                                            x += Enums.TOTAL_SECTION_X;
                                             break;
                                         case Enums.Direction.DownLeft:
-                                            y += 20;
-                                            x -= 20;
+                                            y += Enums.TOTAL_SECTION_Y;
+                                            x -= Enums.TOTAL_SECTION_X;
                                             break;
                                         case Enums.Direction.DownRight:
-                                            y += 20;
-                                            x += 20;
+                                            y += Enums.TOTAL_SECTION_Y;
+                                            x += Enums.TOTAL_SECTION_X;
                                             break;
                                         default:
                                             break;
@@ -2056,8 +2056,8 @@ namespace OilGame.Scenes
                                         this.Effects.Add(new Effect(Enums.EffectType.Crumble, tileLoc.Section, tileLoc.Position.X, tileLoc.Position.Y, Globals.ActionTime * 3, Globals.ActionTime * 15, 0));
                                     }
                                 }
-                               if (thisTile.FireIntensity < 800)
-                                   thisTile.FireIntensity = 800;
+                               if (thisTile.FireIntensity < Enums.MAX_FIRE_INTENSITY)
+                                   thisTile.FireIntensity = Enums.MAX_FIRE_INTENSITY;
                            }
                         );
 
@@ -2121,7 +2121,7 @@ namespace OilGame.Scenes
             // If the player is invincible, they can't die, but they hurt things
             if (this.Player.InvincibleTime <= 0)
             {
-                if (this.Player.Location.LocFraction == Point.Zero && this.Player.Location.Section.Tiles[this.Player.Location.Position.X, this.Player.Location.Position.Y].FireIntensity >= 800)
+                if (this.Player.Location.LocFraction == Point.Zero && this.Player.Location.Section.Tiles[this.Player.Location.Position.X, this.Player.Location.Position.Y].FireIntensity >= Enums.MAX_FIRE_INTENSITY)
                 {
                     this.Player.Action = Enums.PlayerAction.FireDeath;
                     Audio.GetSFX(2, 0).Play();
@@ -2283,7 +2283,7 @@ namespace OilGame.Scenes
                         Collectibles.RemoveAt(i);
                         i--;
                     }
-                    else if (Collectibles[i].CollectibleType == Enums.CollectibleType.Balloon && col.Section.Tiles[col.Position.X, col.Position.Y].FireIntensity >= 800)
+                    else if (Collectibles[i].CollectibleType == Enums.CollectibleType.Balloon && col.Section.Tiles[col.Position.X, col.Position.Y].FireIntensity >= Enums.MAX_FIRE_INTENSITY)
                     {
                         GiveCollectibleBonus(Collectibles[i].CollectibleType, col);
                         Collectibles.RemoveAt(i);
@@ -2297,7 +2297,7 @@ namespace OilGame.Scenes
             {
                 if (enemy.IsKillable == true && enemy.Action != Enums.EnemyAction.Death && enemy.Location.LocFraction == Point.Zero)
                 {
-                    if (enemy.Location.Section.Tiles[enemy.Location.Position.X, enemy.Location.Position.Y].FireIntensity >= 800)
+                    if (enemy.Location.Section.Tiles[enemy.Location.Position.X, enemy.Location.Position.Y].FireIntensity >= Enums.MAX_FIRE_INTENSITY)
                     {
                         enemy.Action = Enums.EnemyAction.Death;
                         this.Effects.Add(new Effect(Enums.EffectType.Smoke, enemy.Location.Section, enemy.Location.Position.X, enemy.Location.Position.Y, Globals.ActionTime * 2, Globals.ActionTime * 18, 0));
@@ -2331,32 +2331,32 @@ namespace OilGame.Scenes
                                 switch (link)
                                 {
                                     case Enums.Direction.Up:
-                                        y -= 20;
+                                        y -= Enums.TOTAL_SECTION_Y;
                                         break;
                                     case Enums.Direction.Down:
-                                        y += 20;
+                                        y += Enums.TOTAL_SECTION_Y;
                                         break;
                                     case Enums.Direction.Left:
-                                        x -= 20;
+                                        x -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.Right:
-                                        x += 20;
+                                        x += Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.UpLeft:
-                                        y -= 20;
-                                        x -= 20;
+                                        y -= Enums.TOTAL_SECTION_Y;
+                                        x -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.UpRight:
-                                        y -= 20;
-                                        x += 20;
+                                        y -= Enums.TOTAL_SECTION_Y;
+                                        x += Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.DownLeft:
-                                        y += 20;
-                                        x -= 20;
+                                        y += Enums.TOTAL_SECTION_Y;
+                                        x -= Enums.TOTAL_SECTION_X;
                                         break;
                                     case Enums.Direction.DownRight:
-                                        y += 20;
-                                        x += 20;
+                                        y += Enums.TOTAL_SECTION_Y;
+                                        x += Enums.TOTAL_SECTION_X;
                                         break;
                                     default:
                                         break;
@@ -2920,7 +2920,7 @@ namespace OilGame.Scenes
                 // Draw the ground
                 Texture2D floorSheet = Textures.GetGroundSheet(tile.Floor.FloorType, tile.Floor.Animation);
                 Rectangle floorRect = Textures.GetFrameRectangle(floorSheet, tile.Floor.AnimFrame);
-                spriteBatch.Draw(floorSheet, new Vector2(drawnPoint.Value.X + (32 - floorRect.Width) / 2, drawnPoint.Value.Y + (32 - floorRect.Height) / 2) + this.ShakeOffset, floorRect, Color.White);
+                spriteBatch.Draw(floorSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - floorRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - floorRect.Height) / 2) + this.ShakeOffset, floorRect, Color.White);
                 // Draw hovering objects (cover)
                 if (tile.Floor.FloorType == Enums.FloorType.Basic)
                     DrawBasicCover(drawnPoint.Value, graphicsDevice, spriteBatch, (BasicFloor)tile.Floor);
@@ -2929,7 +2929,7 @@ namespace OilGame.Scenes
                 {
                     Texture2D blockSheet = Textures.GetTileSheet(tile.Block.BlockType, tile.Block.Animation);
                     Rectangle blockRect = Textures.GetFrameRectangle(blockSheet, tile.Block.AnimFrame);
-                    spriteBatch.Draw(blockSheet, new Vector2(drawnPoint.Value.X + (32 - blockRect.Width) / 2, drawnPoint.Value.Y + (32 - blockRect.Height) / 2) + this.ShakeOffset, blockRect, Color.White);
+                    spriteBatch.Draw(blockSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - blockRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - blockRect.Height) / 2) + this.ShakeOffset, blockRect, Color.White);
 
                 }
                 if (tile.Oil.AnimOilType != Enums.OilType.None)
@@ -2947,7 +2947,7 @@ namespace OilGame.Scenes
                         oilSheet = Textures.GetOilSheet(tile.Oil.AnimOilType, false);
                         oilWeight = 0.8f;
                     }
-                    spriteBatch.Draw(oilSheet, new Vector2(drawnPoint.Value.X + (32 - oilRect.Width) / 2, drawnPoint.Value.Y + (32 - oilRect.Height) / 2) + this.ShakeOffset, oilRect, Color.White * oilWeight);
+                    spriteBatch.Draw(oilSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - oilRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - oilRect.Height) / 2) + this.ShakeOffset, oilRect, Color.White * oilWeight);
 
                 }
             }
@@ -2965,7 +2965,7 @@ namespace OilGame.Scenes
                 {
                     Texture2D coverTexture = Textures.GetGroundCover(cover, floor.Data[cover - floor.Data[0]]);
                     Rectangle coverRect = Textures.GetFrameRectangle(coverTexture, 0);
-                    spriteBatch.Draw(coverTexture, new Vector2(drawnPoint.X + (32 - coverRect.Width) / 2, drawnPoint.Y + (32 - coverRect.Height) / 2) + this.ShakeOffset, coverRect, Color.White);
+                    spriteBatch.Draw(coverTexture, new Vector2(drawnPoint.X + (Enums.TILE_WIDTH - coverRect.Width) / 2, drawnPoint.Y + (Enums.TILE_LENGTH - coverRect.Height) / 2) + this.ShakeOffset, coverRect, Color.White);
                 }
             }
             return;
@@ -3034,13 +3034,13 @@ namespace OilGame.Scenes
                         {
                             Texture2D enemySheet = Textures.GetEnemySheet(enemy.EnemyType, enemy.Action);
                             Rectangle enemyRect = Textures.GetFrameRectangle(enemySheet, (enemy.AnimationTime / 4) % Textures.GetTotalAnimFrames(enemySheet, true), enemy.Direction);
-                            spriteBatch.Draw(enemySheet, new Vector2(drawnPoint.Value.X + (32 - enemyRect.Width) / 2, drawnPoint.Value.Y + (32 - enemyRect.Height) / 2) + this.ShakeOffset, enemyRect, Color.White);
+                            spriteBatch.Draw(enemySheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - enemyRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - enemyRect.Height) / 2) + this.ShakeOffset, enemyRect, Color.White);
                         }
                         else
                         {
                             Texture2D enemySheet = Textures.GetEnemySheet(enemy.EnemyType, enemy.Action);
                             Rectangle enemyRect = Textures.GetFrameRectangle(enemySheet, (enemy.AnimationTime / 4) % Textures.GetTotalAnimFrames(enemySheet, true), enemy.Direction);
-                            spriteBatch.Draw(enemySheet, new Vector2(drawnPoint.Value.X + (32 - enemyRect.Width) / 2, drawnPoint.Value.Y + (32 - enemyRect.Height) / 2) + this.ShakeOffset, enemyRect, Color.White);
+                            spriteBatch.Draw(enemySheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - enemyRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - enemyRect.Height) / 2) + this.ShakeOffset, enemyRect, Color.White);
                         }
 
 
@@ -3060,7 +3060,7 @@ namespace OilGame.Scenes
                     {
                         Texture2D colSheet = Textures.GetCollectibleSheet(col.CollectibleType);
                         Rectangle enemyRect = Textures.GetFrameRectangle(colSheet, (this.IngameTime / 8) % Textures.GetTotalAnimFrames(colSheet, false));
-                        spriteBatch.Draw(colSheet, new Vector2(drawnPoint.Value.X + (32 - enemyRect.Width) / 2, drawnPoint.Value.Y + (32 - enemyRect.Height) / 2) + this.ShakeOffset, enemyRect, Color.White);
+                        spriteBatch.Draw(colSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - enemyRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - enemyRect.Height) / 2) + this.ShakeOffset, enemyRect, Color.White);
                     }
                 }
             }
@@ -3081,7 +3081,7 @@ namespace OilGame.Scenes
                     playerRect = Textures.GetFrameRectangle(playerSheet, (this.Player.AnimationTime / 8) % Textures.GetTotalAnimFrames(playerSheet, true), this.Player.Direction);
                 }
 
-                spriteBatch.Draw(playerSheet, new Vector2(drawnPoint.Value.X + (32 - playerRect.Width) / 2, drawnPoint.Value.Y + (32 - playerRect.Height) / 2) + this.ShakeOffset, playerRect, Color.White);
+                spriteBatch.Draw(playerSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - playerRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - playerRect.Height) / 2) + this.ShakeOffset, playerRect, Color.White);
 
                 if (this.Player.InvincibleTime > 0)
                 {
@@ -3089,17 +3089,17 @@ namespace OilGame.Scenes
                     if (this.Player.InvincibleTime < 500 && this.Player.InvincibleTime >= 250)
                     {
                         Rectangle invincibleRect = Textures.GetFrameRectangle(effectSheet, (this.IngameTime / 12) % Textures.GetTotalAnimFrames(effectSheet, false));
-                        spriteBatch.Draw(effectSheet, new Vector2(drawnPoint.Value.X + (32 - invincibleRect.Width) / 2, drawnPoint.Value.Y + (32 - invincibleRect.Height) / 2) + this.ShakeOffset, invincibleRect, Color.White);
+                        spriteBatch.Draw(effectSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - invincibleRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - invincibleRect.Height) / 2) + this.ShakeOffset, invincibleRect, Color.White);
                     }
                     if (this.Player.InvincibleTime < 250 && this.Player.InvincibleTime >= 100)
                     {
                         Rectangle invincibleRect = Textures.GetFrameRectangle(effectSheet, (this.IngameTime / 8) % Textures.GetTotalAnimFrames(effectSheet, false));
-                        spriteBatch.Draw(effectSheet, new Vector2(drawnPoint.Value.X + (32 - invincibleRect.Width) / 2, drawnPoint.Value.Y + (32 - invincibleRect.Height) / 2) + this.ShakeOffset, invincibleRect, Color.White);
+                        spriteBatch.Draw(effectSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - invincibleRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - invincibleRect.Height) / 2) + this.ShakeOffset, invincibleRect, Color.White);
                     }
                     if (this.Player.InvincibleTime < 100)
                     {
                         Rectangle invincibleRect = Textures.GetFrameRectangle(effectSheet, (this.IngameTime / 4) % Textures.GetTotalAnimFrames(effectSheet, false));
-                        spriteBatch.Draw(effectSheet, new Vector2(drawnPoint.Value.X + (32 - invincibleRect.Width) / 2, drawnPoint.Value.Y + (32 - invincibleRect.Height) / 2) + this.ShakeOffset, invincibleRect, Color.White);
+                        spriteBatch.Draw(effectSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - invincibleRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - invincibleRect.Height) / 2) + this.ShakeOffset, invincibleRect, Color.White);
                     }
                 }
             }
@@ -3116,7 +3116,7 @@ namespace OilGame.Scenes
                     {
                         Texture2D projSheet = Textures.GetProjectileSheet(bullet.ProjectileType);
                         Rectangle projRect = Textures.GetFrameRectangle(projSheet, ((bullet.CurrentRange * bullet.ActionTime + bullet.CurrentTime) / bullet.FrameSpeed) % Textures.GetTotalAnimFrames(projSheet, true), bullet.Direction);
-                        spriteBatch.Draw(projSheet, new Vector2(drawnPoint.Value.X + (32 - projRect.Width) / 2, drawnPoint.Value.Y + (32 - projRect.Height) / 2) + this.ShakeOffset, projRect, Color.White);
+                        spriteBatch.Draw(projSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - projRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - projRect.Height) / 2) + this.ShakeOffset, projRect, Color.White);
                     }
                 }
             }
@@ -3134,7 +3134,7 @@ namespace OilGame.Scenes
                     {
                         Texture2D effectSheet = Textures.GetEffectSheet(ef.EffectType);
                         Rectangle effectRect = Textures.GetFrameRectangle(effectSheet, (ef.CurrentTime / ef.FrameTime) % Textures.GetTotalAnimFrames(effectSheet, false));
-                        spriteBatch.Draw(effectSheet, new Vector2(drawnPoint.Value.X + (32 - effectRect.Width) / 2, drawnPoint.Value.Y + (32 - effectRect.Height) / 2) + this.ShakeOffset, effectRect, Color.White);
+                        spriteBatch.Draw(effectSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - effectRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - effectRect.Height) / 2) + this.ShakeOffset, effectRect, Color.White);
                     }
                 }
             }
@@ -3148,7 +3148,7 @@ namespace OilGame.Scenes
                     {
                         Texture2D effectSheet = Textures.GetEffectSheet(Enums.EffectType.Sparkle);
                         Rectangle effectRect = Textures.GetFrameRectangle(effectSheet, (this.IngameTime / 8) % Textures.GetTotalAnimFrames(effectSheet, false));
-                        spriteBatch.Draw(effectSheet, new Vector2(drawnPoint.Value.X + (32 - effectRect.Width) / 2, drawnPoint.Value.Y + (32 - effectRect.Height) / 2) + this.ShakeOffset, effectRect, Color.White);
+                        spriteBatch.Draw(effectSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - effectRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - effectRect.Height) / 2) + this.ShakeOffset, effectRect, Color.White);
                     }
                 }
             }
@@ -3185,21 +3185,21 @@ namespace OilGame.Scenes
                 {
                     if (back == true)
                     {
-                        int index = tile.FireIntensity * 4 / 800;
+                        int index = tile.FireIntensity * 4 / Enums.MAX_FIRE_INTENSITY;
                         Texture2D fireSheet = Textures.GetFireSheet(index, true);
                         SpriteEffects flip = SpriteEffects.None;
                         if ((gameTime.TotalGameTime.Milliseconds / 4) % 2 == 0)
                             flip = SpriteEffects.FlipHorizontally;
-                        spriteBatch.Draw(fireSheet, new Vector2(drawnPoint.Value.X + (32 - fireSheet.Width) / 2, drawnPoint.Value.Y + (32 - fireSheet.Height)) + this.ShakeOffset, null, Color.White, 0, new Vector2(0, 0), 1, flip, 0);
+                        spriteBatch.Draw(fireSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - fireSheet.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - fireSheet.Height)) + this.ShakeOffset, null, Color.White, 0, new Vector2(0, 0), 1, flip, 0);
                     }
                     else
                     { 
-                        int index = tile.FireIntensity * 4 / 800;
+                        int index = tile.FireIntensity * 4 / Enums.MAX_FIRE_INTENSITY;
                         Texture2D fireSheet = Textures.GetFireSheet(index, false);
                         SpriteEffects flip = SpriteEffects.None;
                         if ((gameTime.TotalGameTime.Milliseconds / 4) % 2 == 0)
                             flip = SpriteEffects.FlipHorizontally;
-                        spriteBatch.Draw(fireSheet, new Vector2(drawnPoint.Value.X + (32 - fireSheet.Width) / 2, drawnPoint.Value.Y + (32 - fireSheet.Height)) + this.ShakeOffset, null, Color.White, 0, new Vector2(0, 0), 1, flip, 0);
+                        spriteBatch.Draw(fireSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - fireSheet.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - fireSheet.Height)) + this.ShakeOffset, null, Color.White, 0, new Vector2(0, 0), 1, flip, 0);
                     }
                 }
             }
@@ -3208,7 +3208,7 @@ namespace OilGame.Scenes
         private void DrawStats(GameTime gameTime, GraphicsDevice graphicsDevice, SpriteBatch spriteBatch)
         {
             spriteBatch.DrawString(Textures.DebugFont, "Time: " + this.IngameTime, new Vector2(10, 10), Color.White);
-            spriteBatch.DrawString(Textures.DebugFont, "Score: " + this.Player.Points, new Vector2(1280 - Textures.DebugFont.MeasureString("Score: " + this.Player.Points).X - 10, 10), Color.White);
+            spriteBatch.DrawString(Textures.DebugFont, "Score: " + this.Player.Points, new Vector2(Enums.SCREEN_X - Textures.DebugFont.MeasureString("Score: " + this.Player.Points).X - 10, 10), Color.White);
         }
         private void DrawTitles(GameTime gameTime, GraphicsDevice graphicsDevice, SpriteBatch spriteBatch)
         {
@@ -3246,7 +3246,7 @@ namespace OilGame.Scenes
             if (this.GamePhase == Enums.GamePhase.PauseIn || this.GamePhase == Enums.GamePhase.Pause || this.GamePhase == Enums.GamePhase.PauseOut
                 || this.GamePhase == Enums.GamePhase.HintIn || this.GamePhase == Enums.GamePhase.Hint || this.GamePhase == Enums.GamePhase.HintOut)
             {
-                spriteBatch.Draw(Textures.Gray, new Vector2(0, 0), null, Color.White * 0.4f, 0, new Vector2(0, 0), new Vector2(1280, 720), SpriteEffects.None, 0);
+                spriteBatch.Draw(Textures.Gray, new Vector2(0, 0), null, Color.White * 0.4f, 0, new Vector2(0, 0), new Vector2(Enums.SCREEN_X, Enums.SCREEN_Y), SpriteEffects.None, 0);
 
             }
             if (currentMenu != null)
@@ -3286,16 +3286,16 @@ namespace OilGame.Scenes
             {
                 if (this.PhaseTime <= 50)
                 {
-                    spriteBatch.Draw(Textures.Black, new Vector2(0, -720 * this.PhaseTime / 50), null, Color.White, 0, new Vector2(0, 0), new Vector2(1280, 720), SpriteEffects.None, 0);
+                    spriteBatch.Draw(Textures.Black, new Vector2(0, -Enums.SCREEN_Y * this.PhaseTime / 50), null, Color.White, 0, new Vector2(0, 0), new Vector2(Enums.SCREEN_X, Enums.SCREEN_Y), SpriteEffects.None, 0);
                 }
             }
             else if (this.GamePhase == Enums.GamePhase.GoToRetry)
             {
-                spriteBatch.Draw(Textures.Black, new Vector2(0, 720 * (50 - this.PhaseTime) / 50), null, Color.White, 0, new Vector2(0, 0), new Vector2(1280, 720), SpriteEffects.None, 0);
+                spriteBatch.Draw(Textures.Black, new Vector2(0, Enums.SCREEN_Y * (50 - this.PhaseTime) / 50), null, Color.White, 0, new Vector2(0, 0), new Vector2(Enums.SCREEN_X, Enums.SCREEN_Y), SpriteEffects.None, 0);
             } 
             else if (this.GamePhase == Enums.GamePhase.LeaveLevel)
             {
-                spriteBatch.Draw(Textures.Black, new Vector2(0, 0), null, Color.White * (this.PhaseTime/100.0f), 0, new Vector2(0, 0), new Vector2(1280, 720), SpriteEffects.None, 0);
+                spriteBatch.Draw(Textures.Black, new Vector2(0, 0), null, Color.White * (this.PhaseTime/100.0f), 0, new Vector2(0, 0), new Vector2(Enums.SCREEN_X, Enums.SCREEN_Y), SpriteEffects.None, 0);
             }
         }
         #endregion
@@ -3355,8 +3355,8 @@ namespace OilGame.Scenes
                 Extensions.MoveInDirection((Enums.Direction)dir, 1, ref x, ref y);
             }
 
-            x = x * 20 * 32 - this.GetCameraCorner().Position.X + sectionPoint.Position.X;
-            y = y * 20 * 32 - this.GetCameraCorner().Position.Y + sectionPoint.Position.Y;
+            x = x * Enums.TOTAL_SECTION_X * Enums.TILE_WIDTH - this.GetCameraCorner().Position.X + sectionPoint.Position.X;
+            y = y * Enums.TOTAL_SECTION_Y * Enums.TILE_LENGTH - this.GetCameraCorner().Position.Y + sectionPoint.Position.Y;
 
 
             return new Point(x, y);

@@ -82,7 +82,7 @@ namespace OilGame.Scenes
         public void Draw(GameTime gameTime, GraphicsDevice graphicsDevice, SpriteBatch spriteBatch)
         {
             graphicsDevice.Clear(Color.Black);
-            Rectangle drawBackgroundTexture = new Rectangle(0, 0, 1280, 720);
+            Rectangle drawBackgroundTexture = new Rectangle(0, 0, Enums.SCREEN_X, Enums.SCREEN_Y);
 
             spriteBatch.Draw(Textures.BackgroundTexture, drawBackgroundTexture, Color.White);
             spriteBatch.DrawString(Textures.DebugFontBig, "Press Enter to go to Play Level menu.", new Vector2(780f, 100f), Color.White);
