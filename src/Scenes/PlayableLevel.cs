@@ -3059,8 +3059,8 @@ namespace OilGame.Scenes
                     if (drawnPoint != null)
                     {
                         Texture2D colSheet = Textures.GetCollectibleSheet(col.CollectibleType);
-                        Rectangle enemyRect = Textures.GetFrameRectangle(colSheet, (this.IngameTime / 8) % Textures.GetTotalAnimFrames(colSheet, false));
-                        spriteBatch.Draw(colSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - enemyRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - enemyRect.Height) / 2) + this.ShakeOffset, enemyRect, Color.White);
+                        Rectangle colRect = Textures.GetFrameRectangle(colSheet, (this.IngameTime / 8) % Textures.GetTotalAnimFrames(colSheet, false));
+                        spriteBatch.Draw(colSheet, new Vector2(drawnPoint.Value.X + (Enums.TILE_WIDTH - colRect.Width) / 2, drawnPoint.Value.Y + (Enums.TILE_LENGTH - colRect.Height) / 2) + this.ShakeOffset, colRect, Color.White);
                     }
                 }
             }
